@@ -1,0 +1,9 @@
+using UnityEditor;
+using UnityEngine;
+
+public class MakeUnityShellScript
+{
+	public static void WriteUnityBatch()
+	{
+	}
+}
