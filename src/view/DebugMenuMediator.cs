@@ -96,8 +96,8 @@ namespace view
 
 				case "changeIslandMode":
 					// The body has to be an IslandModeVO. Mission completion is offered in every
-					// mode except NORMAL.
-					if ((note.Body as model.vo.IslandModeVO).mode == model.vo.IslandModeVO.Mode.NORMAL)
+					// mode except OVERVIEW, the island's normal mode.
+					if ((note.Body as model.vo.IslandModeVO).mode == IslandEnum.MODE.OVERVIEW)
 					{
 						debugMenu.ShowButton("debugCompleteCurrentMission", false);
 					}

@@ -163,7 +163,7 @@ namespace view.components.build
 				this.panCamera = false;
 			}
 
-			if (input.type == InputVO.INPUT_TYPE.ZOOM && this.cameraHolder.state == CameraHolder.State.OVERVIEW)
+			if (input.type == InputVO.INPUT_TYPE.ZOOM && this.cameraHolder.state == CameraHolder.CAMERA_STATE.RAIL)
 			{
 				this.cameraHolder.AdjustZoom (input.zoomDelta / 20.0f);
 				// Setting onUp makes the release block at the end of this method drop any held

@@ -478,7 +478,7 @@ namespace view.components.gui
 								// modelgamedata. The break only leaves the reward loop, so later
 								// missions are still checked, but isShowingmicroBuildAward now
 								// blocks them.
-								rewardMicroBuildWindow.Show(modelgamedata[reward.modelId[0]]);
+								rewardMicroBuildWindow.Show(modelgamedata[reward.modelId[0]], 0);
 
 								break;
 							}

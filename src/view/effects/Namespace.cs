@@ -1,0 +1,4 @@
+// Declared for the using directives that import it; no type of it is used.
+namespace view.effects
+{
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.AssetBundleRequest (type only; no bundles exist).
+namespace UnityEngine
+{
+	public class AssetBundleRequest : AsyncOperation
+	{
+	}
+}

@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.AnimationClip (plain engine stand-in; no curves).
+namespace UnityEngine
+{
+	public class AnimationClip : Object
+	{
+		public float length
+		{
+			get { return 0f; }
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.MeshRenderer (plain engine stand-in; no rendering).
+namespace UnityEngine
+{
+	public class MeshRenderer : Renderer
+	{
+	}
+}

@@ -1,0 +1,73 @@
+// Stand-in for UnityEngine.MonoBehaviour (plain engine stand-in: messages, coroutines and Invoke run by Engine.Frame).
+using System.Collections;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awakeCalled;
+		internal bool onEnableCalled;
+		internal bool startCalled;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (!gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				return null;
+			}
+			Coroutine co = new Coroutine(this, routine);
+			Engine.coroutines.Add(co);
+			co.Step();
+			return co;
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			Engine.StopCoroutines(this, routine);
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null)
+			{
+				routine.done = true;
+			}
+		}
+
+		public void StopAllCoroutines()
+		{
+			Engine.StopCoroutines(this, null);
+		}
+
+		public void Invoke(string methodName, float time)
+		{
+			Engine.AddInvoke(this, methodName, time, -1f);
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			Engine.AddInvoke(this, methodName, time, repeatRate);
+		}
+
+		public void CancelInvoke()
+		{
+			Engine.invokes.RemoveAll(i => i.owner == this);
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			Engine.invokes.RemoveAll(i => i.owner == this && i.method.Name == methodName);
+		}
+
+		public bool IsInvoking(string methodName)
+		{
+			return Engine.invokes.Exists(i => i.owner == this && i.method.Name == methodName);
+		}
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+}
