@@ -1,0 +1,15 @@
+namespace DataWrapper
+{
+	/// <summary>
+	/// A model's layout in LXFML, the brick layout format read by ModelFactory.LoadLxfml.
+	/// </summary>
+	public class ModelLxfData
+	{
+		public ModelLxfData()
+		{
+			rawLxfmlText = string.Empty;
+		}
+
+		public string rawLxfmlText { get; set; }
+	}
+}
