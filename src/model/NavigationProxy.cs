@@ -152,7 +152,7 @@ namespace model {
 			// The mediator type needs a constructor taking the scene root GameObject. Type.GetType
 			// resolves only names it can find, so an unresolved name gives null and CreateInstance
 			// throws.
-			Mediator mediator = Activator.CreateInstance(mediatorType, sceneRoot) as Mediator;
+			Mediator mediator = Activator.CreateInstance(mediatorType, new object[] { sceneRoot }) as Mediator;
 			currentMediator = mediator.MediatorName;
 			Facade.RegisterMediator(mediator);
 

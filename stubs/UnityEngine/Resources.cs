@@ -124,7 +124,17 @@ namespace UnityEngine
 			}
 			else if (kind == typeof(GameObject))
 			{
-				asset = new GameObject(name, true);
+				// A prefab file lists the classes of the components its root carries, one a line;
+				// an empty file is a blank object.
+				GameObject prefab = new GameObject(name, true);
+				foreach (string line in File.ReadAllLines(file))
+				{
+					if (line.Trim().Length > 0)
+					{
+						prefab.AddComponent(FindType(line.Trim()));
+					}
+				}
+				asset = prefab;
 			}
 			else if (typeof(ScriptableObject).IsAssignableFrom(kind))
 			{
@@ -183,18 +193,22 @@ namespace UnityEngine
 			}
 			using (JsonDocument doc = JsonDocument.Parse(text))
 			{
-				string typeName = doc.RootElement.GetProperty("type").GetString();
-				foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-				{
-					Type t = assembly.GetType(typeName);
-					if (t != null)
-					{
-						return t;
-					}
-				}
-				Debug.LogError("No class " + typeName + " for " + file);
-				return null;
+				return FindType(doc.RootElement.GetProperty("type").GetString());
 			}
+		}
+
+		private static Type FindType(string typeName)
+		{
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = assembly.GetType(typeName);
+				if (t != null)
+				{
+					return t;
+				}
+			}
+			Debug.LogError("No class " + typeName);
+			return null;
 		}
 
 		private static Object ReadScriptableObject(Type kind, string file)

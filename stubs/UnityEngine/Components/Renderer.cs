@@ -22,13 +22,14 @@ namespace UnityEngine
 			}
 		}
 
-		// As in the engine, reading material gives this renderer its own copy of the shared one.
+		// As in the engine, reading material gives this renderer its own copy of the shared one;
+		// a renderer with none gets a blank default material first.
 		public Material material
 		{
 			get
 			{
 				if (m_Materials.Length == 0)
-					return null;
+					sharedMaterial = new Material { name = "Default-Material" };
 				return Own(0);
 			}
 			set { sharedMaterial = value; }
