@@ -28,21 +28,30 @@ public class Player
 		typeof(SKUAwardPanel), typeof(DebugMenu)
 	};
 
-	// The objects a scene holds beside its root, which the game finds by type.
-	static readonly Dictionary<string, Type[]> sceneObjects = new Dictionary<string, Type[]> {
-		{ "Frontpage", new Type[] { typeof(UsersPanel) } }
+	// The objects a scene (by its view class) holds beside its root, which the game finds by type or
+	// name: "Parent/Child" nests one under another, "name:Class" names one. A camera placed here is
+	// the scene's main camera.
+	static readonly Dictionary<string, string[]> sceneObjects = new Dictionary<string, string[]> {
+		{ "Frontpage", new string[] { "UsersPanel" } },
+		{ "Island", new string[] { "CameraHolder", "CameraHolder/Camera", "ActivityArea", "ActivityArea/IslandMesh", "ActivityArea/NoBuildMesh", "microbuild:BuildSlot" } }
 	};
 
-	// What the Bootstrap scene holds beyond blank placeholders: the loader's brick and vehicles.
+	// The values scenes hold beyond blank placeholders ("Class.field" or "object.field"): the
+	// loader's brick and vehicles, and the island's micro build slot.
 	static readonly Dictionary<string, object> sceneValues = new Dictionary<string, object> {
 		{ "LoaderPanel3D.boatPrefab", "Prefabs/LoaderVehicles/Boat" },
 		{ "LoaderPanel3D.planePrefab", "Prefabs/LoaderVehicles/Plane" },
-		{ "LoadingBrickSwapper.availableBricks", new string[] { "Brick" } }
+		{ "LoadingBrickSwapper.availableBricks", new string[] { "Brick" } },
+		{ "microbuild.id", Config.MICROBUILDSLOT_NAME }
 	};
 
 	const int placeholderDepth = 3;
 
+	// Raised with the scene's name and root before the root wakes (tests add a scene's content here).
+	public event Action<string, GameObject> Placing;
+
 	XDocument sitemap;
+	List<Component> placed = new List<Component>();
 	public bool frontpageStarted;
 
 	public Player(string dataPath)
@@ -70,6 +79,7 @@ public class Player
 
 	void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 	{
+		placed.Clear();
 		if (scene.name == "Bootstrap")
 		{
 			GameObject gui = new GameObject("MainGui");
@@ -80,6 +90,10 @@ public class Player
 				Child(panel.Name, gui.transform).AddComponent(panel);
 			}
 			Child("GuiCamera3D", gui.transform).AddComponent<Camera>();
+			if (Placing != null)
+			{
+				Placing(scene.name, gui);
+			}
 			Activate(gui);
 			return;
 		}
@@ -92,13 +106,26 @@ public class Player
 		root.SetActive(false);
 		string viewClass = (string)node.Attribute("view-class");
 		root.AddComponent(typeof(MainGui).Assembly.GetTypes().First(t => t.Name == viewClass && typeof(MonoBehaviour).IsAssignableFrom(t)));
-		Type[] objects;
-		if (sceneObjects.TryGetValue(scene.name, out objects))
+		string[] objects;
+		if (sceneObjects.TryGetValue(viewClass, out objects))
 		{
-			foreach (Type type in objects)
+			foreach (string path in objects)
 			{
-				Child(type.Name, root.transform).AddComponent(type);
+				int slash = path.LastIndexOf('/');
+				Transform parent = slash < 0 ? root.transform : root.transform.Find(path.Substring(0, slash));
+				string[] name = path.Substring(slash + 1).Split(':');
+				GameObject go = Child(name[0], parent);
+				Type type = typeof(MainGui).Assembly.GetTypes().Concat(typeof(Camera).Assembly.GetTypes()).First(t => t.Name == name[name.Length - 1] && typeof(Component).IsAssignableFrom(t));
+				placed.Add(go.AddComponent(type));
+				if (type == typeof(Camera))
+				{
+					go.tag = "MainCamera";
+				}
 			}
+		}
+		if (Placing != null)
+		{
+			Placing(scene.name, root);
 		}
 		Activate(root);
 	}
@@ -108,12 +135,13 @@ public class Player
 	{
 		foreach (MonoBehaviour c in go.GetComponentsInChildren<MonoBehaviour>(true))
 		{
-			Wire(c, placeholderDepth);
+			Wire(c, go, placeholderDepth);
 		}
 		go.SetActive(true);
 	}
 
-	void Wire(Component c, int depth)
+	// Each empty serialized field gets the object of its type that the scene holds, else a blank placeholder.
+	void Wire(Component c, GameObject root, int depth)
 	{
 		for (Type t = c.GetType(); typeof(MonoBehaviour).IsAssignableFrom(t) && t != typeof(MonoBehaviour); t = t.BaseType)
 		{
@@ -122,9 +150,9 @@ public class Player
 				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && f.GetValue(c) == null)
 				{
 					object value;
-					if (!sceneValues.TryGetValue(t.Name + "." + f.Name, out value))
+					if (!sceneValues.TryGetValue(t.Name + "." + f.Name, out value) && !sceneValues.TryGetValue(c.name + "." + f.Name, out value))
 					{
-						value = Placeholder(f.FieldType, f.Name, c.transform, depth);
+						value = Placeholder(f.FieldType, f.Name, c.transform, root, depth);
 					}
 					if (value != null)
 					{
@@ -135,7 +163,7 @@ public class Player
 		}
 	}
 
-	object Placeholder(Type type, string name, Transform parent, int depth)
+	object Placeholder(Type type, string name, Transform parent, GameObject root, int depth)
 	{
 		if (type == typeof(string))
 		{
@@ -144,7 +172,7 @@ public class Player
 		if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
 		{
 			Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-			object one = typeof(UnityEngine.Object).IsAssignableFrom(element) ? Placeholder(element, name, parent, depth) : null;
+			object one = typeof(UnityEngine.Object).IsAssignableFrom(element) ? Placeholder(element, name, parent, root, depth) : null;
 			IList list = type.IsArray ? (IList)Array.CreateInstance(element, one != null ? 1 : 0) : (IList)Activator.CreateInstance(type);
 			if (one != null && type.IsArray) list[0] = one;
 			else if (one != null) list.Add(one);
@@ -154,6 +182,11 @@ public class Player
 		{
 			return null;
 		}
+		Component existing = placed.FirstOrDefault(type.IsInstanceOfType);
+		if (existing != null)
+		{
+			return existing;
+		}
 		if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 		{
 			GameObject child = Child(name, parent);
@@ -162,7 +195,7 @@ public class Player
 				return type == typeof(GameObject) ? (object)child : child.transform;
 			}
 			Component component = child.AddComponent(type);
-			Wire(component, depth - 1);
+			Wire(component, root, depth - 1);
 			return component;
 		}
 		UnityEngine.Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (UnityEngine.Object)Activator.CreateInstance(type);

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using PureMVC.Interfaces;
+using UnityEngine;
+using Xunit;
+
+// The game and the engine keep their state in statics, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Starts the game as the player does, each time in a fresh state and a new data folder.
+	/// </summary>
+	public class GameRun
+	{
+		public Player player;
+		public string dataPath;
+		public List<string> exceptions = new List<string>();
+		public List<INotification> notes = new List<INotification>();
+
+		// placing: adds a scene's content (scene name, root) before the root wakes.
+		public static GameRun Start(string dataPath = null, Action<string, GameObject> placing = null)
+		{
+			GameRun run = Open(dataPath, placing);
+			Assert.True(run.player.RunUntil(() => run.player.frontpageStarted, 600), "the front page did not start");
+			return run;
+		}
+
+		// Opens Bootstrap without running a frame.
+		public static GameRun Open(string dataPath = null, Action<string, GameObject> placing = null)
+		{
+			Engine.Reset();
+			ResetStatics();
+			GameRun run = new GameRun();
+			run.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Application.logMessageReceived += (condition, stackTrace, type) => {
+				if (type == LogType.Exception)
+				{
+					run.exceptions.Add(condition + "\n" + stackTrace);
+				}
+			};
+			run.player = new Player(run.dataPath);
+			if (placing != null)
+			{
+				run.player.Placing += placing;
+			}
+			run.player.Open();
+			run.facade.RegisterMediator(new NoteRecorder(run.notes));
+			return run;
+		}
+
+		public IFacade facade
+		{
+			get { return ApplicationFacade.Instance; }
+		}
+
+		public T Proxy<T>() where T : class
+		{
+			return facade.RetrieveProxy<T>();
+		}
+
+		// The scene content that is not written (README): the template children the panels look up.
+		static readonly string[] sceneContentMissing = {
+			"BlueprintPanel.SetupBlueprintButtonTemplate", "AchivementPanel.Awake", "DebugMenu.CreateButton",
+			"MapPanel.Awake", "IslandPanel.Awake", "IslandPanel.MakeCopy"
+		};
+
+		public void AssertOnlySceneContentExceptions()
+		{
+			Assert.All(exceptions, e => Assert.Contains(sceneContentMissing, m => e.Contains(m)));
+		}
+
+		// The bodies of the notifications of that name sent since the game started.
+		public List<object> Sent(string name)
+		{
+			return notes.Where(n => n.Name == name).Select(n => n.Body).ToList();
+		}
+
+		public bool RunUntil(Func<bool> done, int maxFrames = 600)
+		{
+			return player.RunUntil(done, maxFrames);
+		}
+
+		public void Frames(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				Engine.Frame();
+			}
+		}
+
+		// Keeps every notification the facade's constants name.
+		class NoteRecorder : PureMVC.Patterns.Mediator
+		{
+			List<INotification> notes;
+
+			public NoteRecorder(List<INotification> notes) : base("TestNoteRecorder", null)
+			{
+				this.notes = notes;
+			}
+
+			public override IList<string> ListNotificationInterests()
+			{
+				return typeof(ApplicationFacade).GetFields().Where(f => f.IsLiteral).Select(f => (string)f.GetValue(null)).ToList();
+			}
+
+			public override void HandleNotification(INotification note)
+			{
+				notes.Add(note);
+			}
+		}
+
+		static List<KeyValuePair<FieldInfo, object>> initialStatics;
+
+		// Every static of the game and the engine back to its value in a new process.
+		static void ResetStatics()
+		{
+			if (initialStatics == null)
+			{
+				initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+				foreach (Type type in typeof(Main).Assembly.GetTypes().Concat(typeof(Engine).Assembly.GetTypes()))
+				{
+					if (type.IsGenericTypeDefinition)
+					{
+						continue;
+					}
+					RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+					foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (!f.IsLiteral && !f.IsInitOnly)
+						{
+							initialStatics.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+						}
+					}
+				}
+			}
+			foreach (KeyValuePair<FieldInfo, object> initial in initialStatics)
+			{
+				initial.Key.SetValue(null, initial.Value);
+			}
+		}
+	}
+}
