@@ -1,6 +1,7 @@
 using PureMVC.Interfaces;
 using PureMVC.Patterns;
 using UnityEngine;
+using Cape.LegoSdk.Core;
 using model;
 using model.vo;
 using view;
@@ -53,6 +54,9 @@ namespace controller
 			ChangeSceneVO changeSceneVO = new ChangeSceneVO();
 			changeSceneVO.SceneId = Config.START_ISLAND != null ? Config.START_ISLAND : Config.STARTUP_SCENE;
 			SendNotification("changeScene", changeSceneVO);
+
+			// Last: a configuration that SanityCheckCoreConfig refuses throws here.
+			LegoCoreSdk.Instance.Initialize();
 		}
 
 		private GameObject CreateApplicationStateMonitor()

@@ -13,9 +13,10 @@ namespace LEGO.CoreSDK
 		// The configuration given to Initialize; null before it.
 		internal static CoreConfiguration Configuration { get; private set; }
 
-		// Keeps the configuration; its URL is never fetched (the configuration stays the local one).
+		// Keeps the configuration; its URL is never fetched: each start answers the local configuration.
 		public static void Initialize(Action<CoreConfiguration> configure)
 		{
+			applicationConfigurationService = new ApplicationConfigurationService();
 			CoreConfiguration configuration = new CoreConfiguration();
 			if (configure != null) configure(configuration);
 			Configuration = configuration;

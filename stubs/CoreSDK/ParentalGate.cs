@@ -1,10 +1,6 @@
 // Stand-in for the LEGO Core SDK parental gate (VPC) types; nothing is shown.
 namespace LEGO.CoreSDK.VPC
 {
-	public interface IParentalGate
-	{
-	}
-
 	public interface IParentalGateView
 	{
 		void Show(ParentalGateModel model);

@@ -56,12 +56,16 @@ namespace Cape.LegoSdk.Core
 			this.SanityCheckCoreConfig(this.SdkConfig);
 			this.SetLogLevel(this.SdkConfig.LogLevel);
 			string applicationConfigurationUrlIOS = this.SdkConfig.ApplicationConfigurationUrlIOS;
-			applicationConfigurationUrlIOS = this.SdkConfig.ApplicationConfigurationUrlAndroid;
+			if (Application.platform == RuntimePlatform.Android)
+				applicationConfigurationUrlIOS = this.SdkConfig.ApplicationConfigurationUrlAndroid;
 			LEGOSDK.Initialize(delegate(CoreConfiguration config)
 			{
 				config.ApplicationConfigurationURL = applicationConfigurationUrlIOS;
 				config.SupportedLocales = this.SdkConfig.SupportedLocales;
 				config.FallbackLocale = this.SdkConfig.FallbackLocale;
+				config.AlertView = this.SdkConfig.AlertView as IAlert;
+				config.PolicyView = this.SdkConfig.PolicyView as LEGO.CoreSDK.Legal.IPolicyView;
+				config.ParentalGateView = this.SdkConfig.ParentalGateView as LEGO.CoreSDK.VPC.IParentalGateView;
 			});
 			// Later remote configuration updates reach OnCoreAppConfigChanged.
 			LEGOSDK.ApplicationConfigurationService.ApplicationConfigurationChanged += new ApplicationConfigurationChangedEventHandler(this.OnCoreAppConfigChanged);
@@ -153,9 +157,9 @@ namespace Cape.LegoSdk.Core
 			{
 				this.HandleError("[CapeLegoSdk] Policy view does not implement IPolicyView");
 			}
-			if (configAsset.ParentalGateView != null && !(configAsset.ParentalGateView is LEGO.CoreSDK.VPC.IParentalGate))
+			if (configAsset.ParentalGateView != null && !(configAsset.ParentalGateView is LEGO.CoreSDK.VPC.IParentalGateView))
 			{
-				this.HandleError("[CapeLegoSdk] Parental gate view does not implement IParentalGate");
+				this.HandleError("[CapeLegoSdk] Parental gate view does not implement IParentalGateView");
 			}
 		}
 

@@ -21,10 +21,7 @@ namespace Cape.LegoSdk.Core.View
 
 		public void Show(Func<Locale, LegalPolicies> getPolicies, Locale currentLocale, IEnumerable<Locale> supportedLocales, PolicyType? policyType, Action completionHandler)
 		{
-			this.Implementation.Show(getPolicies, currentLocale, supportedLocales, policyType, delegate
-			{
-				Debug.Log("All policies popup closed");
-			});
+			this.Implementation.Show(getPolicies, currentLocale, supportedLocales, policyType, completionHandler);
 		}
 
 		/// <summary>
