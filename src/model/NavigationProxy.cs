@@ -106,8 +106,9 @@ namespace model {
         {
             checkLevelHelper.OnAssetsUnloaded -= OnUnusedAssetsUnloaded;
             XElement currentScene = GetNodeById(currentSceneId);
-            // This throws if the id is missing from the sitemap, because GetNodeById then returns
-            // null.
+            if (currentScene == null) {
+                return;
+            }
             string sceneName = currentScene.Attribute("scene-name").Value;
 
             TrackingProxy trackingProxy = Facade.RetrieveProxy<TrackingProxy>();
@@ -161,6 +162,7 @@ namespace model {
 			{
 				WorldProxy worldProxy = Facade.RetrieveProxy<WorldProxy>();
 				worldProxy.SetCurrentIsland(Config.START_ISLAND);
+				Config.START_ISLAND = null;
 			}
 
 			SendNotification("onSceneChanged");

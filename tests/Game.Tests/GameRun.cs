@@ -118,7 +118,7 @@ namespace Game.Tests
 		static List<KeyValuePair<FieldInfo, object>> initialStatics;
 
 		// Every static of the game and the engine back to its value in a new process.
-		static void ResetStatics()
+		internal static void ResetStatics()
 		{
 			if (initialStatics == null)
 			{
