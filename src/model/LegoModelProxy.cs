@@ -202,11 +202,11 @@ namespace model {
 		/* Clean up */
 
 		public void RemoveLegoModelVOs (List<string> except) {
-			// A notification goes out for each removed id, after removal; the VO lookup runs once
-			// its assets are gone.
-			List<string> removedAssets = modelRessources.RemoveLegoModelAssetsExcept(except);
+			// The obstacle models made in the constructor stay for the whole game. A notification
+			// goes out for each removed id with a VO that holds only its id, as its assets are gone.
+			List<string> removedAssets = modelRessources.RemoveLegoModelAssetsExcept(except.Union(ObstacleEnum.ALL_OBSTACLES).ToList());
 			foreach (string id in removedAssets) {
-				SendNotification("onLegoModelUnLoaded", modelRessources.GetLegoModelVO(id));
+				SendNotification("onLegoModelUnLoaded", new LegoModelVO(id));
 			}
 		}
 
