@@ -29,11 +29,14 @@ public class Player
 	};
 
 	// The objects a scene (by its view class) holds beside its root, which the game finds by type or
-	// name: "Parent/Child" nests one under another, "name:Class" names one. A camera placed here is
-	// the scene's main camera.
+	// name: "Parent/Child" nests one under another, "name:Class" names one (a second class on a
+	// name adds to that object). A camera placed here is the scene's main camera; a field named
+	// like a placed object is wired to it.
 	static readonly Dictionary<string, string[]> sceneObjects = new Dictionary<string, string[]> {
 		{ "Frontpage", new string[] { "UsersPanel" } },
-		{ "Island", new string[] { "CameraHolder", "CameraHolder/Camera", "ActivityArea", "ActivityArea/IslandMesh", "ActivityArea/NoBuildMesh", "microbuild:BuildSlot" } }
+		{ "Island", new string[] { "CameraHolder", "CameraHolder/Camera", "ActivityArea", "ActivityArea/IslandMesh", "ActivityArea/IslandMesh:MeshCollider",
+			"ActivityArea/NoBuildMesh", "ActivityArea/NoBuildMesh:MeshCollider", "microbuild:BuildSlot" } },
+		{ "ModelBuilder", new string[] { "CameraHolder", "CameraHolder:Camera", "renderTargetPlane:MeshRenderer", "renderTargetPlaneTargetObj:MeshRenderer" } }
 	};
 
 	// The values scenes hold beyond blank placeholders ("Class.field" or "object.field"): the
@@ -114,7 +117,8 @@ public class Player
 				int slash = path.LastIndexOf('/');
 				Transform parent = slash < 0 ? root.transform : root.transform.Find(path.Substring(0, slash));
 				string[] name = path.Substring(slash + 1).Split(':');
-				GameObject go = Child(name[0], parent);
+				Transform existing = parent.Find(name[0]);
+				GameObject go = existing != null ? existing.gameObject : Child(name[0], parent);
 				Type type = typeof(MainGui).Assembly.GetTypes().Concat(typeof(Camera).Assembly.GetTypes()).First(t => t.Name == name[name.Length - 1] && typeof(Component).IsAssignableFrom(t));
 				placed.Add(go.AddComponent(type));
 				if (type == typeof(Camera))
@@ -182,10 +186,10 @@ public class Player
 		{
 			return null;
 		}
-		Component existing = placed.FirstOrDefault(type.IsInstanceOfType);
-		if (existing != null)
+		Component existing = placed.FirstOrDefault(p => p.name == name) ?? placed.FirstOrDefault(type.IsInstanceOfType);
+		if (existing != null && (type == typeof(GameObject) || type == typeof(Transform) || type.IsInstanceOfType(existing)))
 		{
-			return existing;
+			return type == typeof(GameObject) ? existing.gameObject : type == typeof(Transform) ? existing.transform : (object)existing;
 		}
 		if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 		{

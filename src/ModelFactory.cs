@@ -140,11 +140,11 @@ public class ModelFactory : MonoBehaviour {
                     // color name, if missing (for error case, display hot pink so it's very clear its missing
                     string color_id;
                     // Names look like "Material_<colour> ...". Without an underscore the colour
-                    // falls back to "hotpink" so the gap is easy to spot.
+                    // falls back to "HotPink" so the gap is easy to spot.
                     if(renderer.gameObject.name.Split('_').Length > 1) {
                         color_id = (renderer.gameObject.name.Split('_')[1].Split(' '))[0];
                     } else {
-                        color_id = "hotpink";
+                        color_id = "HotPink";
                     }
 
 

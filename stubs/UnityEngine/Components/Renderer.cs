@@ -11,9 +11,15 @@ namespace UnityEngine
 		public bool receiveShadows { get; set; } = true;
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 
+		// A renderer with no material reads a blank default one.
 		public Material sharedMaterial
 		{
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			get
+			{
+				if (m_Materials.Length == 0)
+					m_Materials = new Material[] { new Material { name = "Default-Material" } };
+				return m_Materials[0];
+			}
 			set
 			{
 				if (m_Materials.Length == 0)
@@ -22,14 +28,13 @@ namespace UnityEngine
 			}
 		}
 
-		// As in the engine, reading material gives this renderer its own copy of the shared one;
-		// a renderer with none gets a blank default material first.
+		// As in the engine, reading material gives this renderer its own copy of the shared one.
 		public Material material
 		{
 			get
 			{
-				if (m_Materials.Length == 0)
-					sharedMaterial = new Material { name = "Default-Material" };
+				if (sharedMaterial == null)
+					return null;
 				return Own(0);
 			}
 			set { sharedMaterial = value; }
