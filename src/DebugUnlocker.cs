@@ -7,7 +7,23 @@ public class DebugUnlocker : MonoBehaviour
 {
 	public delegate void DebugUnlockerEventHandler(bool isActive);
 	public event DebugUnlockerEventHandler OnActivated;
-	public bool IsActive { get; set; }
+	public bool IsActive
+	{
+		get { return _isActive; }
+		set
+		{
+			if (_isActive != value)
+			{
+				_isActive = value;
+				if (OnActivated != null)
+				{
+					OnActivated(value);
+				}
+			}
+		}
+	}
+
+	private bool _isActive;
 
 	private bool _repeatedToggle = false;
 

@@ -29,6 +29,11 @@ namespace controller
 				return;
 			}
 
+			// The island reloads first, so that it tears down what it shows.
+			ChangeSceneVO changeSceneVO = new ChangeSceneVO();
+			changeSceneVO.SceneId = worldProxy.currentIslandId;
+			SendNotification("changeScene", changeSceneVO);
+
 			foreach (GoalData goal in mission.goals)
 			{
 				switch (goal.type)
@@ -60,10 +65,6 @@ namespace controller
 				}
 			}
 			island.CheckMissionStatus();
-
-			ChangeSceneVO changeSceneVO = new ChangeSceneVO();
-			changeSceneVO.SceneId = worldProxy.currentIslandId;
-			SendNotification("changeScene", changeSceneVO);
 		}
 
 		/// <summary>

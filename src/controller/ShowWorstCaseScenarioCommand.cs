@@ -20,6 +20,11 @@ namespace controller
 			LegoModelProxy legoModelProxy = Facade.RetrieveProxy<LegoModelProxy>();
 			IslandData island = worldProxy.currentIsland;
 
+			// The island reloads first, so that it tears down what it shows.
+			ChangeSceneVO changeSceneVO = new ChangeSceneVO();
+			changeSceneVO.SceneId = worldProxy.currentIslandId;
+			SendNotification("changeScene", changeSceneVO);
+
 			foreach (BuildslotData slot in island.GetAllBuildSlotData().Where(s => !s.isLocked))
 			{
 				ModelGameData model = CompleteMissionCommand.ModelsAllowed(legoModelProxy, slot).OrderByDescending(m => m.price).FirstOrDefault();
@@ -28,10 +33,6 @@ namespace controller
 					island.SetModelBuild(slot.id, model);
 				}
 			}
-
-			ChangeSceneVO changeSceneVO = new ChangeSceneVO();
-			changeSceneVO.SceneId = worldProxy.currentIslandId;
-			SendNotification("changeScene", changeSceneVO);
 		}
 	}
 }

@@ -177,7 +177,7 @@ namespace model {
 		private void OnSceneDataLoaded()
         {
 			if (sceneSoundsLoaded && sceneModelsLoaded && sceneBricksLoaded) {
-			    SendNotification("onSceneLoadComplete");
+			    SendNotification("onSceneLoadComplete", new SceneDataVO { XMLData = new XDocument(GetNodeById(currentSceneId)) });
             }
 		}
 		

@@ -153,24 +153,28 @@ namespace PureMVC.Patterns
 		}
 
 		// The command for the name runs first (a new instance each time), then every mediator that
-		// listed the name, in registration order. Mediators registered during the dispatch wait for
-		// the next notification; those removed during it are skipped.
+		// listed the name, in registration order. As PureMVC copies its observers before notifying,
+		// mediators registered during the dispatch wait for the next notification, and those
+		// removed during it still get this one.
 		public void NotifyObservers(INotification notification)
 		{
+			List<IMediator> listening = new List<IMediator>();
+			foreach (IMediator mediator in mediators)
+			{
+				if (interests[mediator].Contains(notification.Name))
+				{
+					listening.Add(mediator);
+				}
+			}
 			Type commandType;
 			if (commands.TryGetValue(notification.Name, out commandType))
 			{
 				ICommand command = (ICommand)Activator.CreateInstance(commandType);
 				command.Execute(notification);
 			}
-			IMediator[] current = mediators.ToArray();
-			foreach (IMediator mediator in current)
+			foreach (IMediator mediator in listening)
 			{
-				IList<string> names;
-				if (interests.TryGetValue(mediator, out names) && names.Contains(notification.Name))
-				{
-					mediator.HandleNotification(notification);
-				}
+				mediator.HandleNotification(notification);
 			}
 		}
 	}

@@ -21,6 +21,7 @@ namespace view.components.gui.debug
 		private void Start()
 		{
 			_menu.gameObject.SetActive(false);
+			_debugUnlocker.OnActivated += DebugUnlocker_OnActivated;
 		}
 
 		private void DebugUnlocker_OnActivated(bool isActive)
