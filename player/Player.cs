@@ -144,14 +144,14 @@ public class Player
 		go.SetActive(true);
 	}
 
-	// Each empty serialized field gets the object of its type that the scene holds, else a blank placeholder.
+	// Each empty serialized field the inspector shows gets the object that the scene holds, else a blank placeholder.
 	void Wire(Component c, GameObject root, int depth)
 	{
 		for (Type t = c.GetType(); typeof(MonoBehaviour).IsAssignableFrom(t) && t != typeof(MonoBehaviour); t = t.BaseType)
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && f.GetValue(c) == null)
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsDefined(typeof(HideInInspector), false) && f.GetValue(c) == null)
 				{
 					object value;
 					if (!sceneValues.TryGetValue(t.Name + "." + f.Name, out value) && !sceneValues.TryGetValue(c.name + "." + f.Name, out value))

@@ -419,7 +419,7 @@ public class CameraHolder : MonoBehaviour {
 	{
 		currentArea = area;
 		state = CAMERA_STATE.TRANSISTION;
-		roamingPlaneOffset = area.RestrictPosition(area.transform.InverseTransformPoint(currentArea.GetComponent<Collider>().bounds.center));
+		roamingPlaneOffset = area.RestrictPosition(area.transform.InverseTransformPoint(pos));
 		transform.parent = area.transform;
 		
 		var toRot = Quaternion.LookRotation(currentArea.transform.TransformDirection(-roamingZoomOffset)).eulerAngles;

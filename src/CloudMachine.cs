@@ -38,10 +38,13 @@ public class CloudMachine : MonoBehaviour {
 		int count = 0;
 		// One slot per spawned cloud plus one for cloudSource, which is also in the clouds list.
 		parts = new ParticleSystem.Particle[numClouds * numSubClouds + 1];
-		for(var i =0; i<numClouds*numSubClouds; i++){
-			var go = (GameObject)GameObject.Instantiate(cloudSource.gameObject);
-			var c = go.GetComponent<Cloud>();
-			clouds.Add(c);
+		for(var i =0; i<=numClouds*numSubClouds; i++){
+			var c = cloudSource;
+			if(i > 0){
+				var go = (GameObject)GameObject.Instantiate(cloudSource.gameObject);
+				c = go.GetComponent<Cloud>();
+				clouds.Add(c);
+			}
 			var part = new ParticleSystem.Particle();
 			part.startLifetime = 10;
 			part.lifetime = 0.0625f*Random.Range(0,16)*10;

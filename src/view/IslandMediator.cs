@@ -54,6 +54,8 @@ namespace view
 			currentIsland.OnAllDecorationsAwarded += HandleOnAllDecorationsAwarded;
 			currentIsland.LockInput += CurrentIsland_LockInput;
 			currentIsland.OnSKURewardFound += CurrentIsland_OnSKURewardFound;
+			currentIsland.OnBuildZoomComplete += HandleOnBuildZoomComplete;
+			currentIsland.OnClearInactive += id => Facade.RetrieveMediator<MainGuiMediator>().ShowObstacleInactive(id);
 			legoModelProxy = Facade.RetrieveProxy<LegoModelProxy>("LegoModelProxy");
 			economyProxy = Facade.RetrieveProxy<EconomyProxy>("EconomyProxy");
 			buildStateProxy  = Facade.RetrieveProxy<BuildStateProxy>("BuildStateProxy");

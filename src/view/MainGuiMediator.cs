@@ -43,6 +43,7 @@ namespace view
 			microBuildPanel.OnShowMicroBuild += HandleOnShowMicroBuild;
 			microBuildPanel.OnAcceptMicroBuild += HandleOnAcceptMicroBuild;
 			microBuildPanel.OnDeleteMicroBuild += HandleOnDeleteMicroBuild;
+			microBuildPanel.OnAttention += HandleOnAttention;
 			microBuildPanel.gameObject.SetActive(false);
 
 			// Index 0 is taken without a check, so the hierarchy must hold at least one
@@ -113,6 +114,7 @@ namespace view
 			loaderPanel3D.gameObject.SetActive(false);
 
 			buildMissionsPanel = GetGameObject().GetComponentInChildren<BuildMissionsPanel>();
+			buildMissionsPanel.OnBuildMissionSKUSelected += (sender, e) => HandleOnBuild(e.SlotId, e.ModelGameData.id);
 
 			// The loader is switched off above and then on again here, so the first scene starts
 			// behind the loading screen with the ID shown.
@@ -144,6 +146,9 @@ namespace view
 			notifications.Add("deviceBack");
 			notifications.Add("guiUnlockInput");
 			notifications.Add("guiLockInput");
+			notifications.Add("onEmptyBuildSlotSelected");
+			notifications.Add("onRebuildMissionSelected");
+			notifications.Add("onRebuildMissionSKUSelected");
 			return notifications;
 		}
 
@@ -349,6 +354,16 @@ namespace view
 			case "economy_changed":
 				model.vo.EconomyVO eVO = note.Body as model.vo.EconomyVO;
 				infoPanel.SetBrickAmount((int)eVO.brickAmountNow);
+				break;
+
+			// An empty slot chosen on the island opens the blueprint panel for it.
+			case "onEmptyBuildSlotSelected":
+				HandleOnShowCurrentSlotModels(worldProxy.currentIsland.GetBuildSlotData((note.Body as model.vo.IslandModeVO).id));
+				break;
+
+			case "onRebuildMissionSelected":
+			case "onRebuildMissionSKUSelected":
+				ShowBuildMissions((string)note.Body, note.Name == "onRebuildMissionSKUSelected");
 				break;
 
 			case "player_update":
@@ -760,6 +775,26 @@ namespace view
 		void HandleOnRebuildIcon(string slotId) { SendNotification("onRebuildMissionSelected", slotId); }
 		void HandleOnRebuildSKUIcon(string slotId) { SendNotification("onRebuildMissionSKUSelected", slotId); }
 
+		/// <summary>
+		/// A rebuild mission offers the other models of the slot's SKU that the player owns; an
+		/// SKU mission offers the models of the SKU it asks for, at their price.
+		/// </summary>
+		void ShowBuildMissions(string slotId, bool sku)
+		{
+			buildMissionsPanel.SetUserEconomy(economyProxy.currentBricks);
+			if (sku)
+			{
+				model.vo.island.GoalData goal = worldProxy.currentIsland.GetOpenMissions().SelectMany(m => m.goals).First(g => g.type == GoalEnum.GOALTYPE.REBUILD_SKU && g.slotId == slotId);
+				List<model.vo.legomodel.ModelGameData> models = worldProxy.GetModelDataBySKU(goal.rebuildSKU);
+				buildMissionsPanel.Show(models, slotId, models, models.Max(m => m.price));
+			}
+			else
+			{
+				string modelId = worldProxy.currentIsland.GetBuildSlotData(slotId).modelGameData.id;
+				buildMissionsPanel.ShowRebuild(worldProxy.GetSKUByModelId(modelId), slotId, legomodelProxy.GetLegoModelGameDatas(playerProxy.GetUnlockedModelIds()), modelId);
+			}
+		}
+
 		void HandleOnShowMap (bool show)
 		{
 			// Opening is ignored while the map is locked; closing always goes through.
@@ -975,6 +1010,7 @@ namespace view
 			model.vo.GuiVO guivo = new model.vo.GuiVO();
 			guivo.type = model.vo.GuiVO.GUI_TYPE.BUILD_MICRO_BUILD;
 			guivo.legoModelId = modelId;
+			guivo.buildSlotId = slotId;
 			
 			SendNotification("guiEvent", guivo);
 		}

@@ -17,9 +17,6 @@ namespace view
 	{
 		public new const string NAME = "SKUAwardPanelMediator";
 
-		private int itemsLeft;
-		private bool isShowing;
-
 		public SKUAwardPanelMediator(object viewComponent) : base(NAME, viewComponent)
 		{
 		}
@@ -37,13 +34,11 @@ namespace view
 			List<ModelGameData> models = Facade.RetrieveProxy<WorldProxy>().GetModelDataBySKU(reward.skuId);
 			SKUAwardPanel panel = GetPanel();
 			panel.Reward = reward;
-			itemsLeft = models.Count;
-			isShowing = true;
 			panel.gameObject.SetActive(true);
 			panel.Show(models);
-			if (itemsLeft == 0)
+			if (models.Count == 0)
 			{
-				Finish();
+				Panel_OnAllAwardAnimationComplete(panel, null);
 			}
 		}
 
@@ -54,27 +49,10 @@ namespace view
 			{
 				mainGui.OnSingleSKURewardAnimationDone();
 			}
-			// The panel reports "all done" only once every one of its items has animated, so a
-			// SKU with fewer models than items finishes here.
-			itemsLeft--;
-			if (itemsLeft <= 0)
-			{
-				Finish();
-			}
 		}
 
 		private void Panel_OnAllAwardAnimationComplete(object sender, EventArgs e)
 		{
-			Finish();
-		}
-
-		private void Finish()
-		{
-			if (!isShowing)
-			{
-				return;
-			}
-			isShowing = false;
 			GetPanel().gameObject.SetActive(false);
 			IslandMediator islandMediator = Facade.RetrieveMediator<IslandMediator>();
 			if (islandMediator != null)

@@ -36,6 +36,8 @@ namespace Game.Tests
 		{
 			Engine.Reset();
 			ResetStatics();
+			// The same draws in every run.
+			UnityEngine.Random.InitState(0);
 			GameRun run = new GameRun();
 			run.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Application.logMessageReceived += (condition, stackTrace, type) => {

@@ -13,8 +13,8 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// Test data for GameRun's placing: an island's level content as the sitemap names it (two
-	/// areas, the slots, obstacles, decorations, exits and waypoint networks), and on Bootstrap the
-	/// template children the island GUI panels look up by name.
+	/// areas, the slots, obstacles with their smash parts, decorations, exits, waypoint networks,
+	/// ground colliders), and on Bootstrap the template children and wiring of the GUI panels.
 	/// </summary>
 	public static class IslandScene
 	{
@@ -205,6 +205,10 @@ namespace Game.Tests
 				{
 					at.gameObject.AddComponent(types.First(t => t.Name == type));
 				}
+			}
+			foreach (string island in SceneNames.ALL_ISLANDS)
+			{
+				root.transform.Find("MapPanel/Map/" + island + "_button").GetComponent<BuildButton>().id = island;
 			}
 		}
 

@@ -352,7 +352,7 @@ namespace Game.Tests
 			// Its button is greyed out in the island's overview mode, which only its slots leave.
 			Opens(run, () => run.facade.SendNotification("debugCompleteCurrentMission"));
 			Opens(run, () => run.facade.SendNotification("debugCompleteCurrentMission"));
-			Assert.True(world.currentIsland.GetMissionData("11").isCompleted);
+			Assert.True(world.currentIsland.GetMissionData("12").isCompleted);
 
 			// Its type is drawn at random; this seed draws a rebuild of the bunny, which is on the
 			// only slot that no mission asks for.

@@ -24,10 +24,12 @@ namespace view.components
 		[SerializeField]
 		private List<SKUAwardItem> _awardItems = new List<SKUAwardItem>();
 		private int _itemsCompleted;
+		private int _itemsShown;
 
 		public void Show(List<ModelGameData> items)
 		{
 			_itemsCompleted = 0;
+			_itemsShown = items.Count;
 			for (int i = 0; i < items.Count; i++)
 			{
 				ModelGameData item = items[i];
@@ -47,9 +49,7 @@ namespace view.components
 		{
 			if (OnSingleAwardAnimationComplete != null)
 				OnSingleAwardAnimationComplete(this, null);
-			// "All complete" fires only after _awardItems.Count callbacks. If fewer models are
-			// shown than there are items, it never fires.
-			if (_itemsCompleted == _awardItems.Count - 1)
+			if (_itemsCompleted == _itemsShown - 1)
 			{
 				if (OnAllAwardAnimationComplete != null)
 					OnAllAwardAnimationComplete(this, null);

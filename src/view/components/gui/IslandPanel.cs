@@ -473,6 +473,8 @@ namespace view.components.gui
 								currentRewardData = reward;
 								SoundManager.instance.PlaySound(SoundNames.FX_REWARD_WINDOW);
 								this.rewardMicroBuildWindow.Reset();
+								if(OnShowReward != null)
+									OnShowReward.Invoke(mission.id);
 								rewardMicroBuildWindow.OnAnimationDone += HandleMicrobuildAwardAnimComplete;
 								// Only the first modelId is shown, and it must exist in
 								// modelgamedata. The break only leaves the reward loop, so later
@@ -916,7 +918,7 @@ namespace view.components.gui
 			
 			if(OnRebuildIcon != null)
 				OnRebuildIcon.Invoke(id);
-			this.ClearBubble(id);
+			this.ClearBubble("rebuildmission_" + id);
 		}
 
 		private void HandleOnRebuildSKUBubble(string id)
@@ -926,7 +928,7 @@ namespace view.components.gui
 			
 			if(OnRebuildSKUIcon != null)
 				OnRebuildSKUIcon.Invoke(id);
-			this.ClearBubble(id);
+			this.ClearBubble("rebuilSKUdmission_" + id);
 		}
 		
 		private void HandleExitBubble(string id)

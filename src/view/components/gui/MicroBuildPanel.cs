@@ -13,6 +13,7 @@ namespace view.components.gui
 		public event MainGuiMediator.GuiEvent OnShowMicroBuild;
 		public event MicroBuildGuiEvent OnAcceptMicroBuild;
 		public event MicroBuildGuiEvent OnDeleteMicroBuild;
+		public event MainGuiMediator.GuiEventId OnAttention;
 
 		public delegate void MicroBuildGuiEvent(MicrobuildData data);
 
@@ -103,6 +104,7 @@ namespace view.components.gui
 
 											BuildButton bb = go.GetComponent<BuildButton>();
 											bb.id = data.id;
+											bb.OnRelease += HandleAttentionBubble;
 
 											Bubble bubble = go.AddComponent<Bubble>();
 
@@ -120,6 +122,7 @@ namespace view.components.gui
 
 											BuildButton bb = go.GetComponent<BuildButton>();
 											bb.id = data.id;
+											bb.OnRelease += HandleAttentionBubble;
 
 											Bubble bubble = go.AddComponent<Bubble>();
 
@@ -260,6 +263,11 @@ namespace view.components.gui
 		private void OnDeletePress(string id)
 		{
 			if (OnDeleteMicroBuild != null) OnDeleteMicroBuild(this.microBuildData);
+		}
+
+		private void HandleAttentionBubble(string id)
+		{
+			if (OnAttention != null) OnAttention(id);
 		}
 
 		private void OnGUI()

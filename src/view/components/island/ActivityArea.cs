@@ -133,16 +133,19 @@ namespace view.components.island {
 				}
 			}
 			
-			// insideIndex only increases when a sample falls inside a slot collider, so this loop
-			// ends only by returning a point or after 100 such samples.
+			// Every sample counts toward the 100 tries; one inside a slot collider is not used.
 			while (insideIndex < 100) {
 				Vector3 randPos = GetRandomPositionInMarker();
+				++insideIndex;
+				bool insideSlot = false;
 
 				for (int i = buildSlotColliders.Count, max=0; max < i; max++) {
 					if (buildSlotColliders[max].bounds.Contains(randPos)) {
-						++insideIndex;
+						insideSlot = true;
 					}
 				}
+				if (insideSlot)
+					continue;
 
 				if (islandMeshCollider.Raycast(new Ray(randPos, Vector3.down), out hit, float.PositiveInfinity) == false)
 					continue;
