@@ -78,22 +78,6 @@ namespace PureMVC.Patterns
 			return RetrieveProxy(proxyName) as T;
 		}
 
-		public IProxy RemoveProxy(string proxyName)
-		{
-			IProxy proxy = RetrieveProxy(proxyName);
-			if (proxy != null)
-			{
-				proxies.Remove(proxyName);
-				proxy.OnRemove();
-			}
-			return proxy;
-		}
-
-		public bool HasProxy(string proxyName)
-		{
-			return proxies.ContainsKey(proxyName);
-		}
-
 		// A second mediator with a name already registered is ignored.
 		public void RegisterMediator(IMediator mediator)
 		{

@@ -19,7 +19,6 @@ namespace PureMVC.Interfaces
 	{
 		string ProxyName { get; }
 		void OnRegister();
-		void OnRemove();
 	}
 
 	public interface IMediator
@@ -38,8 +37,6 @@ namespace PureMVC.Interfaces
 
 		void RegisterProxy(IProxy proxy);
 		IProxy RetrieveProxy(string proxyName);
-		IProxy RemoveProxy(string proxyName);
-		bool HasProxy(string proxyName);
 
 		void RegisterMediator(IMediator mediator);
 		IMediator RetrieveMediator(string mediatorName);
@@ -53,6 +50,5 @@ namespace PureMVC.Interfaces
 
 		void SendNotification(string notificationName);
 		void SendNotification(string notificationName, object body);
-		void NotifyObservers(INotification notification);
 	}
 }

@@ -22,9 +22,5 @@ namespace PureMVC.Patterns
 		public virtual void OnRegister()
 		{
 		}
-
-		public virtual void OnRemove()
-		{
-		}
 	}
 }

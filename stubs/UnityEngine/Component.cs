@@ -63,10 +63,5 @@ namespace UnityEngine
 		{
 			attachedTo.SendMessage(methodName, value, options);
 		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			attachedTo.BroadcastMessage(methodName, value, options);
-		}
 	}
 }

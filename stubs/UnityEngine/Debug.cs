@@ -25,11 +25,6 @@ namespace UnityEngine
 			Application.RaiseLog(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
 		}
 
-		public static void LogFormat(string format, params object[] args)
-		{
-			Log(string.Format(format, args));
-		}
-
 		public static void LogWarningFormat(string format, params object[] args)
 		{
 			LogWarning(string.Format(format, args));

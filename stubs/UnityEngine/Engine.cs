@@ -15,7 +15,6 @@ namespace UnityEngine
 			internal MonoBehaviour owner;
 			internal MethodInfo method;
 			internal float due;
-			internal float repeat;
 		}
 
 		internal static List<GameObject> objects = new List<GameObject>();
@@ -212,7 +211,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string methodName, float time)
 		{
 			MethodInfo m = FindMethod(owner.GetType(), methodName, 0);
 			if (m == null)
@@ -224,7 +223,6 @@ namespace UnityEngine
 			inv.owner = owner;
 			inv.method = m;
 			inv.due = Time.time + time;
-			inv.repeat = repeat;
 			invokes.Add(inv);
 		}
 
@@ -236,14 +234,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if (inv.repeat >= 0f && inv.owner != null)
-				{
-					inv.due += inv.repeat;
-				}
-				else
-				{
-					invokes.Remove(inv);
-				}
+				invokes.Remove(inv);
 				if (inv.owner != null)
 				{
 					Call(inv.owner, inv.method, new object[0]);

@@ -93,13 +93,6 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
-			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-			{
-				if (GetComponent(rc.required) == null)
-				{
-					AddComponent(rc.required);
-				}
-			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.attachedTo = this;
 			components.Add(c);
@@ -200,41 +193,6 @@ namespace UnityEngine
 		{
 			bool received = Deliver(methodName, value);
 			CheckReceiver(methodName, received, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (GameObject go in GetTree())
-			{
-				received |= go.Deliver(methodName, value);
-			}
-			CheckReceiver(methodName, received, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = trans; !ReferenceEquals(t, null); t = t.parentTransform)
-			{
-				received |= t.gameObject.Deliver(methodName, value);
-			}
-			CheckReceiver(methodName, received, options);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
 		}
 
 		private bool Deliver(string methodName, object value)

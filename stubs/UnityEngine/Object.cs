@@ -78,11 +78,6 @@ namespace UnityEngine
 			return Clone(original, null, true, position, rotation);
 		}
 
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Clone(original, parent, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Clone(original, null, false, Vector3.zero, Quaternion.identity);

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.PlayerPrefs (kept in a file in Engine.DataPath, written on every change).
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -22,28 +21,6 @@ namespace UnityEngine
 			Set(key, "s:" + value);
 		}
 
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			string v = Get(key, "i:");
-			return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
-		}
-
-		public static void SetInt(string key, int value)
-		{
-			Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			string v = Get(key, "f:");
-			return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture));
-		}
-
 		public static bool HasKey(string key)
 		{
 			return Load().ContainsKey(key);
@@ -55,12 +32,6 @@ namespace UnityEngine
 			{
 				Write();
 			}
-		}
-
-		public static void DeleteAll()
-		{
-			Load().Clear();
-			Write();
 		}
 
 		internal static void Forget()

@@ -20,18 +20,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			AnimationState state = this[newName];
-			if (state == null)
-			{
-				state = new AnimationState();
-				state.name = newName;
-				m_States.Add(state);
-			}
-			state.clip = clip;
-		}
-
 		public AnimationClip GetClip(string name)
 		{
 			AnimationState state = this[name];

@@ -53,16 +53,6 @@ namespace UnityEngine
 			return value;
 		}
 
-		// Not in the engine: presses or releases a mouse button; Down/Up read true until the frame ends.
-		public static void SetMouseButton(int button, bool held)
-		{
-			if (held && !mouseHeld[button])
-				mouseDown[button] = true;
-			if (!held && mouseHeld[button])
-				mouseUp[button] = true;
-			mouseHeld[button] = held;
-		}
-
 		// Not in the engine: presses or releases a key; GetKeyDown reads true until the frame ends.
 		public static void SetKey(KeyCode key, bool held)
 		{
@@ -70,12 +60,6 @@ namespace UnityEngine
 				keysDown.Add(key);
 			if (!held)
 				keysHeld.Remove(key);
-		}
-
-		// Not in the engine: an axis value (e.g. "Mouse ScrollWheel") that lasts until the frame ends.
-		public static void SetAxis(string axisName, float value)
-		{
-			axes[axisName] = value;
 		}
 
 		// Not in the engine: the touches of this frame.

@@ -8,22 +8,6 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys;
 
-		public AnimationCurve(params Keyframe[] keys)
-		{
-			this.keys = keys ?? new Keyframe[0];
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
-
 		// Keys are taken in time order; outside the keys the end value holds.
 		public float Evaluate(float time)
 		{

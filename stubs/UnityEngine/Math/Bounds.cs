@@ -37,11 +37,6 @@ namespace UnityEngine
 			Encapsulate(b.max);
 		}
 
-		public void Expand(float amount)
-		{
-			m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-		}
-
 		public bool Contains(Vector3 p)
 		{
 			Vector3 lo = min, hi = max;

@@ -14,14 +14,6 @@ namespace UnityEngine
 			m_Distance = -Vector3.Dot(m_Normal, inPoint);
 		}
 
-		public Vector3 normal { get { return m_Normal; } }
-		public float distance { get { return m_Distance; } }
-
-		public float GetDistanceToPoint(Vector3 p)
-		{
-			return Vector3.Dot(m_Normal, p) + m_Distance;
-		}
-
 		// enter is the distance along the ray; false when parallel or the plane is behind the ray.
 		public bool Raycast(Ray ray, out float enter)
 		{

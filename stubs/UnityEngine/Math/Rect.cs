@@ -1,24 +1,7 @@
-// Stand-in for UnityEngine.Rect (plain engine stand-in; a 2D rectangle).
+// Stand-in for UnityEngine.Rect (plain engine stand-in; the game only declares fields of this type).
 namespace UnityEngine
 {
 	public struct Rect
 	{
-		public float x;
-		public float y;
-		public float width;
-		public float height;
-
-		public Rect(float x, float y, float width, float height)
-		{
-			this.x = x;
-			this.y = y;
-			this.width = width;
-			this.height = height;
-		}
-
-		public bool Contains(Vector2 p)
-		{
-			return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
-		}
 	}
 }

@@ -17,9 +17,5 @@ namespace UnityEngine.SceneManagement
 			get { return sceneName; }
 		}
 
-		public bool isLoaded
-		{
-			get { return handle != 0 && (handle == Engine.ActiveScene.handle || handle == Engine.KeptScene.handle); }
-		}
 	}
 }
