@@ -5,11 +5,6 @@ namespace DataWrapper
 	/// </summary>
 	public class ModelLxfData
 	{
-		public ModelLxfData()
-		{
-			rawLxfmlText = string.Empty;
-		}
-
 		public string rawLxfmlText { get; set; }
 	}
 }

@@ -7,10 +7,6 @@ namespace model
 	/// </summary>
 	public class ModelEntry
 	{
-		public ModelEntry()
-		{
-		}
-
 		public XElement Node { get; set; }
 
 		/// <summary>

@@ -5,10 +5,5 @@ namespace Cape.LegoSdk.Id
 	/// </summary>
 	public class ResponseData
 	{
-		public bool Success { get; set; }
-
-		public string Message { get; set; }
-
-		public object Data { get; set; }
 	}
 }
