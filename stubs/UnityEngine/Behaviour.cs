@@ -18,15 +18,13 @@ namespace UnityEngine
 				MonoBehaviour mb = this as MonoBehaviour;
 				if (mb != null && mb.awakeCalled && !wasDestroyed && gameObject.activeInHierarchy)
 				{
-					if (value && !mb.onEnableCalled)
+					if (value)
 					{
-						mb.onEnableCalled = true;
-						Engine.Send(mb, "OnEnable");
+						Engine.Wake(mb);
 					}
-					else if (!value && mb.onEnableCalled)
+					else
 					{
-						mb.onEnableCalled = false;
-						Engine.Send(mb, "OnDisable");
+						Engine.Disable(mb);
 					}
 				}
 			}

@@ -146,6 +146,16 @@ namespace UnityEngine
 			}
 		}
 
+		// OnDisable, if OnEnable ran.
+		internal static void Disable(MonoBehaviour mb)
+		{
+			if (mb.onEnableCalled)
+			{
+				mb.onEnableCalled = false;
+				Send(mb, "OnDisable");
+			}
+		}
+
 		// Calls a message by name (public or private, declared on the class or a base class) if it exists.
 		internal static object Send(Object target, string message, params object[] args)
 		{
@@ -321,7 +331,7 @@ namespace UnityEngine
 			}
 			else if (c is Transform)
 			{
-				Debug.LogError("A Transform can't be wasDestroyed; destroy its GameObject instead.");
+				Debug.LogError("A Transform can't be destroyed; destroy its GameObject instead.");
 			}
 			else if (c != null)
 			{
@@ -341,11 +351,7 @@ namespace UnityEngine
 			{
 				StopCoroutines(mb, null);
 				invokes.RemoveAll(inv => ReferenceEquals(inv.owner, mb));
-				if (mb.onEnableCalled)
-				{
-					mb.onEnableCalled = false;
-					Send(mb, "OnDisable");
-				}
+				Disable(mb);
 				if (mb.awakeCalled)
 				{
 					Send(mb, "OnDestroy");

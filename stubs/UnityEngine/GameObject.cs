@@ -75,6 +75,12 @@ namespace UnityEngine
 			}
 			bool was = activeInHierarchy;
 			activeSelfValue = value;
+			ActiveChanged(was);
+		}
+
+		// Awake/OnEnable or OnDisable for the tree if a change made it active or inactive in hierarchy.
+		internal void ActiveChanged(bool was)
+		{
 			bool now = activeInHierarchy;
 			if (!was && now)
 			{
@@ -191,29 +197,17 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			bool received = Deliver(methodName, value);
-			CheckReceiver(methodName, received, options);
-		}
-
-		private bool Deliver(string methodName, object value)
-		{
 			bool received = false;
-			if (!activeInHierarchy)
+			if (activeInHierarchy)
 			{
-				return false;
-			}
-			foreach (Component c in components.ToArray())
-			{
-				if (c is MonoBehaviour && !c.wasDestroyed)
+				foreach (Component c in components.ToArray())
 				{
-					received |= Engine.SendMessage(c, methodName, value);
+					if (c is MonoBehaviour && !c.wasDestroyed)
+					{
+						received |= Engine.SendMessage(c, methodName, value);
+					}
 				}
 			}
-			return received;
-		}
-
-		private void CheckReceiver(string methodName, bool received, SendMessageOptions options)
-		{
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
@@ -298,11 +292,7 @@ namespace UnityEngine
 				if (mb != null)
 				{
 					Engine.StopCoroutines(mb, null);
-					if (mb.onEnableCalled)
-					{
-						mb.onEnableCalled = false;
-						Engine.Send(mb, "OnDisable");
-					}
+					Engine.Disable(mb);
 				}
 			}
 			foreach (Transform child in trans.children.ToArray())

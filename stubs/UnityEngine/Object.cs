@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Object (plain engine stand-in: names, wasDestroyed-is-null, Instantiate, Destroy, Find).
+// Stand-in for UnityEngine.Object (plain engine stand-in: names, destroyed-is-null, Instantiate, Destroy, Find).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -70,17 +70,17 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Clone(original, null, false, Vector3.zero, Quaternion.identity);
+			return Clone(original, false, Vector3.zero, Quaternion.identity);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Clone(original, null, true, position, rotation);
+			return Clone(original, true, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Clone(original, null, false, Vector3.zero, Quaternion.identity);
+			return (T)Clone(original, false, Vector3.zero, Quaternion.identity);
 		}
 
 		public static void Destroy(Object obj)
@@ -141,7 +141,7 @@ namespace UnityEngine
 		}
 
 		// Deep copy: a GameObject (or a component's GameObject) with its hierarchy, or a plain asset.
-		private static Object Clone(Object original, Transform parent, bool setPose, Vector3 position, Quaternion rotation)
+		private static Object Clone(Object original, bool setPose, Vector3 position, Quaternion rotation)
 		{
 			if (original == null)
 			{
@@ -170,16 +170,12 @@ namespace UnityEngine
 				}
 			}
 			root.name = go.name + "(Clone)";
-			if (parent != null)
-			{
-				root.transform.Link(parent);
-			}
 			if (setPose)
 			{
 				root.transform.position = position;
 				root.transform.rotation = rotation;
 			}
-			root.Register(parent != null ? parent.gameObject.sceneRef : Engine.ActiveScene);
+			root.Register(Engine.ActiveScene);
 			if (root.activeInHierarchy)
 			{
 				root.ActivateTree();

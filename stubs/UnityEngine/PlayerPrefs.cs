@@ -12,13 +12,14 @@ namespace UnityEngine
 
 		public static string GetString(string key, string defaultValue = "")
 		{
-			string v = Get(key, "s:");
-			return v ?? defaultValue;
+			string v;
+			return Load().TryGetValue(key, out v) ? v : defaultValue;
 		}
 
 		public static void SetString(string key, string value)
 		{
-			Set(key, "s:" + value);
+			Load()[key] = value;
+			Write();
 		}
 
 		public static bool HasKey(string key)
@@ -43,23 +44,6 @@ namespace UnityEngine
 		private static string FilePath
 		{
 			get { return Path.Combine(Engine.DataPath, "PlayerPrefs.json"); }
-		}
-
-		// A value of another type reads as missing, as in Unity.
-		private static string Get(string key, string prefix)
-		{
-			string v;
-			if (Load().TryGetValue(key, out v) && v.StartsWith(prefix))
-			{
-				return v.Substring(prefix.Length);
-			}
-			return null;
-		}
-
-		private static void Set(string key, string value)
-		{
-			Load()[key] = value;
-			Write();
 		}
 
 		private static Dictionary<string, string> Load()

@@ -123,15 +123,7 @@ namespace UnityEngine
 			{
 				gameObject.SetScene(parent.gameObject.sceneRef);
 			}
-			bool nowActive = gameObject.activeInHierarchy;
-			if (!wasActive && nowActive)
-			{
-				gameObject.ActivateTree();
-			}
-			else if (wasActive && !nowActive)
-			{
-				gameObject.DeactivateTree();
-			}
+			gameObject.ActiveChanged(wasActive);
 		}
 
 		public void DetachChildren()
