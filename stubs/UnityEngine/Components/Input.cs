@@ -5,16 +5,15 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		static readonly bool[] mouseHeld = new bool[3];
-		static readonly bool[] mouseDown = new bool[3];
-		static readonly bool[] mouseUp = new bool[3];
 		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static List<Touch> touchList = new List<Touch>();
 
-		// Not in the engine: set by the player or a test.
-		public static Vector3 mousePosition { get; set; }
+		// There is no mouse: it stays at the origin, its buttons are never pressed and it has no scroll wheel.
+		public static Vector3 mousePosition
+		{
+			get { return Vector3.zero; }
+		}
 
 		public static int touchCount
 		{
@@ -28,17 +27,17 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button)
 		{
-			return mouseHeld[button];
+			return false;
 		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return mouseDown[button];
+			return false;
 		}
 
 		public static bool GetMouseButtonUp(int button)
 		{
-			return mouseUp[button];
+			return false;
 		}
 
 		public static bool GetKeyDown(KeyCode key)
@@ -48,9 +47,7 @@ namespace UnityEngine
 
 		public static float GetAxis(string axisName)
 		{
-			float value;
-			axes.TryGetValue(axisName, out value);
-			return value;
+			return 0f;
 		}
 
 		// Not in the engine: presses or releases a key; GetKeyDown reads true until the frame ends.
@@ -68,17 +65,11 @@ namespace UnityEngine
 			touchList = new List<Touch>(touches);
 		}
 
-		// Not in the engine: called by the engine after each frame. Clears this frame's presses,
-		// releases and axes; ended touches go, the others become stationary.
+		// Not in the engine: called by the engine after each frame. Clears this frame's key presses;
+		// ended touches go, the others become stationary.
 		public static void EndFrame()
 		{
-			for (int i = 0; i < mouseDown.Length; i++)
-			{
-				mouseDown[i] = false;
-				mouseUp[i] = false;
-			}
 			keysDown.Clear();
-			axes.Clear();
 			List<Touch> kept = new List<Touch>();
 			foreach (Touch touch in touchList)
 			{
@@ -94,12 +85,9 @@ namespace UnityEngine
 		// Not in the engine: releases everything (Engine.Reset).
 		public static void Reset()
 		{
-			EndFrame();
-			for (int i = 0; i < mouseHeld.Length; i++)
-				mouseHeld[i] = false;
+			keysDown.Clear();
 			keysHeld.Clear();
 			touchList = new List<Touch>();
-			mousePosition = Vector3.zero;
 		}
 	}
 }

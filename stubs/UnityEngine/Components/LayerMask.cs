@@ -9,21 +9,25 @@ namespace UnityEngine
 		{
 			{ "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }
 		};
-		static int nextUserLayer = 8;
 
-		// The project's own layer names get the user layers 8..31 in the order they are first asked for.
+		// The project's own layer names get the user layers 8..31 in the order they are first asked for
+		// (after the five built-in names, Count + 3 is the next free one).
 		public static int NameToLayer(string layerName)
 		{
-			lock (layers)
-			{
-				int layer;
-				if (layers.TryGetValue(layerName, out layer))
-					return layer;
-				if (string.IsNullOrEmpty(layerName) || nextUserLayer > 31)
-					return -1;
-				layers[layerName] = nextUserLayer;
-				return nextUserLayer++;
-			}
+			return Numbered(layers, layerName, layers.Count + 3);
+		}
+
+		// The number kept for name, else next, kept for it from now on; -1 for a blank name or past 31.
+		// NavMesh numbers its areas the same way.
+		internal static int Numbered(Dictionary<string, int> numbers, string name, int next)
+		{
+			int number;
+			if (numbers.TryGetValue(name, out number))
+				return number;
+			if (string.IsNullOrEmpty(name) || next > 31)
+				return -1;
+			numbers[name] = next;
+			return next;
 		}
 	}
 }

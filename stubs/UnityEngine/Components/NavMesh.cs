@@ -9,21 +9,11 @@ namespace UnityEngine
 		{
 			{ "Walkable", 0 }, { "Not Walkable", 1 }, { "Jump", 2 }
 		};
-		static int nextArea = 3;
 
 		// The project's own area names get the areas 3..31 in the order they are first asked for.
 		public static int GetAreaFromName(string areaName)
 		{
-			lock (areas)
-			{
-				int area;
-				if (areas.TryGetValue(areaName, out area))
-					return area;
-				if (string.IsNullOrEmpty(areaName) || nextArea > 31)
-					return -1;
-				areas[areaName] = nextArea;
-				return nextArea++;
-			}
+			return LayerMask.Numbered(areas, areaName, areas.Count);
 		}
 
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
