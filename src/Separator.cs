@@ -26,7 +26,7 @@ public static class Separator
 
 	public static List<string> AsList(string text)
 	{
-		return AsStringArray(text).ToList();
+		return CommaSeparator.AsStringList(text);
 	}
 
 	/// <summary>

@@ -25,7 +25,11 @@ namespace model
 
 		public void SetBricks(int amount)
 		{
-			ChangeBricks(amount);
+			EconomyVO economyVO = new EconomyVO();
+			economyVO.brickAmountBefore = bricks;
+			bricks = amount;
+			economyVO.brickAmountNow = bricks;
+			SendNotification("economy_changed", economyVO);
 		}
 
 		/// <summary>
@@ -33,7 +37,7 @@ namespace model
 		/// </summary>
 		public void AddBricks(int amount)
 		{
-			ChangeBricks(bricks + amount);
+			SetBricks(bricks + amount);
 
 			AchivementProxy achivementProxy = Facade.RetrieveProxy<AchivementProxy>();
 			if (achivementProxy != null)
@@ -47,16 +51,7 @@ namespace model
 		/// </summary>
 		public void UseBricks(int amount)
 		{
-			ChangeBricks(Mathf.Max(0, bricks - amount));
-		}
-
-		private void ChangeBricks(int amount)
-		{
-			EconomyVO economyVO = new EconomyVO();
-			economyVO.brickAmountBefore = bricks;
-			bricks = amount;
-			economyVO.brickAmountNow = bricks;
-			SendNotification("economy_changed", economyVO);
+			SetBricks(Mathf.Max(0, bricks - amount));
 		}
 	}
 }
