@@ -6,7 +6,12 @@ using view.components.gui;
 /// </summary>
 public class Main
 {
-	public static bool INITIALIZED { get; private set; }
+	// The facade marks itself started before it sends the startup, so scene roots woken during
+	// startup already see the game as started.
+	public static bool INITIALIZED
+	{
+		get { return ApplicationFacade.isStarted; }
+	}
 
 	public static void Startup()
 	{
@@ -14,11 +19,7 @@ public class Main
 		{
 			return;
 		}
-		// Set first, so scene roots woken during startup already see the game as started.
-		INITIALIZED = true;
-
-		// The startup command takes the persistent GUI root as its body.
-		object app = MainGui.instance != null ? MainGui.instance.gameObject : null;
-		(ApplicationFacade.Instance as ApplicationFacade).Startup(app);
+		// The startup command takes the persistent GUI root (set by MainGui.Awake) as its body.
+		(ApplicationFacade.Instance as ApplicationFacade).Startup(MainGui.instance.gameObject);
 	}
 }

@@ -13,9 +13,6 @@ namespace view.components.island {
 		public void Awake() {
 			instance = this;
 			meshCollider = GetComponent<MeshCollider>();
-			if (meshCollider == null) {
-				meshCollider = gameObject.AddComponent<MeshCollider>();
-			}
 		}
 
 		public void OnDestroy() {

@@ -41,7 +41,6 @@ namespace view.components.island {
 
 			Dictionary<string, float> dist = new Dictionary<string, float>();
 			Dictionary<string, WayPoint> previous = new Dictionary<string, WayPoint>();
-			Dictionary<string, WayPoint> reached = new Dictionary<string, WayPoint>(points);
 			List<WayPoint> open = new List<WayPoint>();
 			HashSet<string> done = new HashSet<string>();
 			dist[fromWayPointId] = 0f;
@@ -72,7 +71,6 @@ namespace view.components.island {
 					if (!dist.ContainsKey(next.id) || d < dist[next.id]) {
 						dist[next.id] = d;
 						previous[next.id] = current;
-						reached[next.id] = next;
 						if (!open.Contains(next))
 							open.Add(next);
 					}
@@ -83,8 +81,8 @@ namespace view.components.island {
 				Debug.LogWarning("RoadNetwork " + id + ": no route from " + fromWayPointId + " to " + toWayPointId);
 				return route;
 			}
-			for (string at = toWayPointId; at != fromWayPointId; at = previous[at].id) {
-				route.Insert(0, reached[at]);
+			for (WayPoint at = points[toWayPointId]; at.id != fromWayPointId; at = previous[at.id]) {
+				route.Insert(0, at);
 			}
 			return route;
 		}

@@ -231,8 +231,6 @@ namespace view.components.sound
 			ch.source.loop = loop;
 			ch.source.pitch = 1f;
 			ch.source.volume = EffectiveVolume(ch);
-			if (sound != null)
-				sound.audioSource = ch.source;
 			if (play)
 				Play(ch);
 			return ch;

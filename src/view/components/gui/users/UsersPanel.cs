@@ -76,20 +76,18 @@ namespace view.components.gui.users
 					brick.color = slot.Color;
 				}
 
-				// The lambdas need their own copy of the loop variable.
-				SavegameSlot itemSlot = slot;
 				UIButton[] buttons = item.GetComponentsInChildren<UIButton>(true);
 				if (buttons.Length > 0)
 				{
 					// The current slot is shown greyed out and cannot be chosen again.
 					buttons[0].isEnabled = slot != currentSlot;
-					EventDelegate.Set(buttons[0].onClick, () => { if (OnChoose != null) OnChoose(itemSlot); });
+					EventDelegate.Set(buttons[0].onClick, () => { if (OnChoose != null) OnChoose(slot); });
 				}
 				if (buttons.Length > 1)
 				{
 					// A slot without a saved game has nothing to delete.
 					buttons[1].gameObject.SetActive(slot.State != SavegameSlot.SavegameState.Add);
-					EventDelegate.Set(buttons[1].onClick, () => { if (OnDelete != null) OnDelete(itemSlot); });
+					EventDelegate.Set(buttons[1].onClick, () => { if (OnDelete != null) OnDelete(slot); });
 				}
 			}
 			_grid.repositionNow = true;
