@@ -50,6 +50,9 @@ public class Player
 
 	const int placeholderDepth = 3;
 
+	// The component classes of the game and the engine, which scenes and tests name.
+	static readonly Type[] componentTypes = typeof(MainGui).Assembly.GetTypes().Concat(typeof(Camera).Assembly.GetTypes()).Where(t => typeof(Component).IsAssignableFrom(t)).ToArray();
+
 	// Raised with the scene's name and root before the root wakes (tests add a scene's content here).
 	public event Action<string, GameObject> Placing;
 
@@ -108,7 +111,7 @@ public class Player
 		GameObject root = new GameObject((string)node.Attribute("root-name"));
 		root.SetActive(false);
 		string viewClass = (string)node.Attribute("view-class");
-		root.AddComponent(typeof(MainGui).Assembly.GetTypes().First(t => t.Name == viewClass && typeof(MonoBehaviour).IsAssignableFrom(t)));
+		root.AddComponent(ComponentType(viewClass));
 		string[] objects;
 		if (sceneObjects.TryGetValue(viewClass, out objects))
 		{
@@ -119,7 +122,7 @@ public class Player
 				string[] name = path.Substring(slash + 1).Split(':');
 				Transform existing = parent.Find(name[0]);
 				GameObject go = existing != null ? existing.gameObject : Child(name[0], parent);
-				Type type = typeof(MainGui).Assembly.GetTypes().Concat(typeof(Camera).Assembly.GetTypes()).First(t => t.Name == name[name.Length - 1] && typeof(Component).IsAssignableFrom(t));
+				Type type = ComponentType(name[name.Length - 1]);
 				placed.Add(go.AddComponent(type));
 				if (type == typeof(Camera))
 				{
@@ -205,6 +208,11 @@ public class Player
 		UnityEngine.Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (UnityEngine.Object)Activator.CreateInstance(type);
 		asset.name = name;
 		return asset;
+	}
+
+	public static Type ComponentType(string name)
+	{
+		return componentTypes.First(t => t.Name == name);
 	}
 
 	// A new object under an inactive parent, so that nothing wakes before it is wired.

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using model;
@@ -215,7 +214,7 @@ namespace Game.Tests
 
 		static bool ContinueShown(BuildModePanel panel)
 		{
-			return ((UIWidget)Field(panel, "continueButton").GetValue(panel)).gameObject.activeSelf;
+			return GameRun.Get<UIWidget>(panel, "continueButton").gameObject.activeSelf;
 		}
 
 		// Physics hits nothing here, so the press on the module is what HandleInput does when the
@@ -230,10 +229,10 @@ namespace Game.Tests
 				Assert.True(run.RunUntil(() => group.isAssembled, 60));
 			}
 			ModelBuilder builder = Builder();
-			Set(builder, "dragTarget", group);
+			GameRun.Set(builder, "dragTarget", group);
 			group.transform.position = group.lastPlacedPos;
-			Set(builder, "dragOffset", Vector3.zero);
-			Set(builder, "dragPlane", new Plane(Vector3.up, group.transform.position));
+			GameRun.Set(builder, "dragOffset", Vector3.zero);
+			GameRun.Set(builder, "dragPlane", new Plane(Vector3.up, group.transform.position));
 
 			InputVO drag = new InputVO();
 			drag.type = InputVO.INPUT_TYPE.DRAG;
@@ -245,16 +244,6 @@ namespace Game.Tests
 			release.onUp = true;
 			run.facade.SendNotification("input", release);
 			run.Frames(40);
-		}
-
-		static void Set(object target, string field, object value)
-		{
-			Field(target, field).SetValue(target, value);
-		}
-
-		static FieldInfo Field(object target, string field)
-		{
-			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
 		}
 	}
 }

@@ -6,7 +6,9 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using PureMVC.Interfaces;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using view.components.frontpage;
 
 // The game and the engine keep their state in statics, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -26,13 +28,20 @@ namespace Game.Tests
 		// placing: adds a scene's content (scene name, root) before the root wakes.
 		public static GameRun Start(string dataPath = null, Action<string, GameObject> placing = null)
 		{
-			GameRun run = Open(dataPath, placing);
-			Assert.True(run.player.RunUntil(() => run.player.frontpageStarted, 600), "the front page did not start");
+			GameRun run = Fresh(dataPath);
+			if (placing != null)
+			{
+				run.player.Placing += placing;
+			}
+			run.player.Open();
+			run.facade.RegisterMediator(new NoteRecorder(run.notes));
+			Assert.True(run.RunUntil(() => run.player.frontpageStarted), "the front page did not start");
 			return run;
 		}
 
-		// Opens Bootstrap without running a frame.
-		public static GameRun Open(string dataPath = null, Action<string, GameObject> placing = null)
+		// A fresh engine and game, and a player on the data folder (a new one by default), with
+		// no scene opened yet.
+		public static GameRun Fresh(string dataPath = null)
 		{
 			Engine.Reset();
 			ResetStatics();
@@ -47,12 +56,6 @@ namespace Game.Tests
 				}
 			};
 			run.player = new Player(run.dataPath);
-			if (placing != null)
-			{
-				run.player.Placing += placing;
-			}
-			run.player.Open();
-			run.facade.RegisterMediator(new NoteRecorder(run.notes));
 			return run;
 		}
 
@@ -96,6 +99,44 @@ namespace Game.Tests
 			}
 		}
 
+		// Runs until the scene that the action opens has started.
+		public void Opens(Action action)
+		{
+			int started = Sent("onSceneStart").Count;
+			action();
+			Assert.True(RunUntil(() => Sent("onSceneStart").Count > started));
+		}
+
+		// A tap on the front page's play button.
+		public void PressPlay()
+		{
+			Get<Button>(UnityEngine.Object.FindObjectOfType<Frontpage>(), "_playButton").onClick.Invoke();
+		}
+
+		// A field of an object by name, private ones too.
+		public static T Get<T>(object target, string field)
+		{
+			return (T)Field(target, field).GetValue(target);
+		}
+
+		public static void Set(object target, string field, object value)
+		{
+			Field(target, field).SetValue(target, value);
+		}
+
+		public static FieldInfo Field(object target, string field)
+		{
+			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+		}
+
+		// A new child object (scene content placed before its root wakes).
+		public static GameObject Child(string name, Transform parent)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent);
+			return go;
+		}
+
 		// Keeps every notification the facade's constants name.
 		class NoteRecorder : PureMVC.Patterns.Mediator
 		{
@@ -120,7 +161,7 @@ namespace Game.Tests
 		static List<KeyValuePair<FieldInfo, object>> initialStatics;
 
 		// Every static of the game and the engine back to its value in a new process.
-		internal static void ResetStatics()
+		static void ResetStatics()
 		{
 			if (initialStatics == null)
 			{

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using model;
 using model.vo;
 using model.vo.island;
 using view;
 using view.components;
-using view.components.frontpage;
 using view.components.gui;
 using view.components.island;
 
@@ -32,7 +29,7 @@ namespace Game.Tests
 			BuildMicro(run, "Palmtree");
 			Island island = UnityEngine.Object.FindObjectOfType<Island>();
 			Assert.True(island.GetAllMicrobuilds().Single().moveable);
-			Press(run, Get<BuildButton>(panel, "deleteButton"));
+			Press(run, GameRun.Get<BuildButton>(panel, "deleteButton"));
 			Assert.Empty(data.GetAllMicroBuildData());
 			Assert.Empty(island.GetAllMicrobuilds());
 
@@ -42,7 +39,7 @@ namespace Game.Tests
 			Assert.NotNull(Shown(panel, "AttentionBubble_s1"));
 			// A drag beside s1: the micro build follows the finger, then the island tells of the move.
 			micro.transform.position = island.GetBuildSlot("s1").transform.position + new Vector3(5, 0, 0);
-			((Delegate)Field(island, "OnMoveMicroBuild").GetValue(island)).DynamicInvoke(micro.id);
+			GameRun.Get<Delegate>(island, "OnMoveMicroBuild").DynamicInvoke(micro.id);
 			run.Frames(2);
 			Assert.Contains("s1", data.GetmicrobuildData(micro.id).connectedBuildSlotIds);
 			Press(run, Shown(panel, "HappyBubble_s1"));
@@ -58,29 +55,29 @@ namespace Game.Tests
 			GameRun run = Island();
 			Send(run, "debugUnlockAllIslands");
 			MapPanel map = Gui<MapPanel>();
-			Press(run, Get<UIWidget>(map, "switchButton").GetComponent<BuildButton>());
+			Press(run, GameRun.Get<UIWidget>(map, "switchButton").GetComponent<BuildButton>());
 			Assert.True(map.mapVisible);
 
 			Press(run, Button(map, "DesertIsland_button"));
 			BuyIslandPanel buy = Gui<BuyIslandPanel>();
 			Assert.True(buy.IsOpen());
-			Assert.False(Get<BuildButton>(buy, "buyButton").gameObject.activeSelf);
-			Assert.True(Get<UIWidget>(buy, "cantAffordWidget").gameObject.activeSelf);
+			Assert.False(GameRun.Get<BuildButton>(buy, "buyButton").gameObject.activeSelf);
+			Assert.True(GameRun.Get<UIWidget>(buy, "cantAffordWidget").gameObject.activeSelf);
 			Assert.Single(run.Sent("onIslandExitClicked"));
-			Press(run, Get<BuildButton>(buy, "closeButton"));
+			Press(run, GameRun.Get<BuildButton>(buy, "closeButton"));
 			Assert.False(buy.IsOpen());
 
 			run.Proxy<EconomyProxy>().AddBricks(20);
-			Press(run, Get<UIWidget>(map, "switchButton").GetComponent<BuildButton>());
+			Press(run, GameRun.Get<UIWidget>(map, "switchButton").GetComponent<BuildButton>());
 			Press(run, Button(map, "DesertIsland_button"));
-			Press(run, Get<BuildButton>(buy, "buyButton"));
+			Press(run, GameRun.Get<BuildButton>(buy, "buyButton"));
 			Assert.True(run.Proxy<WorldProxy>().getIsland("DesertIsland").isBought);
 			Assert.Equal(5, run.Proxy<EconomyProxy>().currentBricks);
 			Assert.Contains("ci=\"DesertIsland\"", File.ReadAllText(Directory.GetFiles(Path.Combine(run.dataPath, "GameState"), "*", SearchOption.AllDirectories).Single()));
 			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count == 4));
 			Assert.Equal("DesertIsland", run.Proxy<NavigationProxy>().GetCurrentScene());
 
-			Press(run, Get<UIWidget>(map, "switchButton").GetComponent<BuildButton>());
+			Press(run, GameRun.Get<UIWidget>(map, "switchButton").GetComponent<BuildButton>());
 			Press(run, Button(map, "HomeIsland_button"));
 			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count == 5));
 			Assert.Equal("HomeIsland", run.Proxy<NavigationProxy>().GetCurrentScene());
@@ -112,14 +109,14 @@ namespace Game.Tests
 
 			// A dynamic mission on s1 asks for a flower bed and gives the bench's blueprint.
 			int windows = 0;
-			Get<SKUAwardItem>(Gui<IslandPanel>(), "rewardMicroBuildWindow").OnAnimationDone += (s, e) => windows++;
+			GameRun.Get<SKUAwardItem>(Gui<IslandPanel>(), "rewardMicroBuildWindow").OnAnimationDone += (s, e) => windows++;
 			data.AddNewMicroBuildMission("s1", "Flowerbed", "Bench");
 			Send(run, "debugCompleteCurrentMission");
 			RewardData blueprint = data.GetDynamicMissions().Single().rewards.Single(r => r.type == RewardEnum.REWARDTYPE.BLUEPRINT);
 			Assert.True(run.Proxy<PlayerProxy>().HasModel("Bench"));
 			Assert.True(run.RunUntil(() => windows == 1));
 			Assert.True(blueprint.hasBeenAwarded);
-			Assert.NotNull(Get<BuildButton>(Gui<MicroBuildPanel>(), "switchButton").GetComponent<iTween>());
+			Assert.NotNull(GameRun.Get<BuildButton>(Gui<MicroBuildPanel>(), "switchButton").GetComponent<iTween>());
 			Assert.False(Gui<IslandPanel>().islandPanelLocked);
 			AssertOnlySceneContentExceptions(run);
 		}
@@ -155,7 +152,7 @@ namespace Game.Tests
 			Assert.True(run.RunUntil(() => bunny.State == Creature.CreatureState.WALKING && Vector3.Distance(bunny.transform.position, island.GetBuildSlot("s2").transform.position) > 20));
 			// The biplane on s3 is sent off from its info panel.
 			Gui(run, GuiVO.GUI_TYPE.SELECT_BUILDSLOT, "s3");
-			Press(run, Get<BuildButton>(Gui<ModelInfoPanel>(), "moveButton"));
+			Press(run, GameRun.Get<BuildButton>(Gui<ModelInfoPanel>(), "moveButton"));
 			Vehicle plane = island.GetBuildSlot("s3").model.GetComponent<Vehicle>();
 			Assert.True(slot.isMoving);
 			Assert.True(run.RunUntil(() => plane.CurrentSubRouteIndex == 2 && plane.State == Creature.CreatureState.PATROL));
@@ -212,62 +209,41 @@ namespace Game.Tests
 				IslandScene.Place(scene, root);
 				Place(scene, root);
 			});
-			Get<Button>(UnityEngine.Object.FindObjectOfType<Frontpage>(), "_playButton").onClick.Invoke();
+			run.PressPlay();
 			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count == 2));
 			return run;
 		}
 
-		// What the GUI holds beyond IslandScene: the map buttons' island ids, the SKU award panel's
-		// items and the island panel's blueprint award window.
+		// What the GUI holds beyond IslandScene: the SKU award panel's items and the set picker's buttons.
 		static void Place(string scene, GameObject root)
 		{
 			if (scene != "Bootstrap")
 			{
 				return;
 			}
-			foreach (string island in Scripts.Core.SceneNames.ALL_ISLANDS)
-			{
-				Button(root.GetComponentInChildren<MapPanel>(true), island + "_button").id = island;
-			}
 			SKUAwardPanel skuPanel = root.GetComponentInChildren<SKUAwardPanel>(true);
 			for (int i = 0; i < 3; i++)
 			{
-				Get<List<SKUAwardItem>>(skuPanel, "_awardItems").Add(AwardItem("Item" + i, skuPanel.transform));
+				GameObject item = GameRun.Child("Item" + i, skuPanel.transform);
+				item.AddComponent<UIWidget>();
+				GameRun.Get<List<SKUAwardItem>>(skuPanel, "_awardItems").Add(item.AddComponent<SKUAwardItem>());
 			}
 			BuildMissionsPanel picker = root.GetComponentInChildren<BuildMissionsPanel>(true);
-			Field(picker, "_buttons").SetValue(picker, Enumerable.Range(0, 3).Select(i => Child("Button" + i, picker.transform).AddComponent<BuildMissionModelItemButton>()).ToList());
-			IslandPanel islandPanel = root.GetComponentInChildren<IslandPanel>(true);
-			Field(islandPanel, "rewardMicroBuildWindow").SetValue(islandPanel, AwardItem("RewardMicroBuildWindow", islandPanel.transform));
-		}
-
-		static SKUAwardItem AwardItem(string name, Transform parent)
-		{
-			GameObject go = Child(name, parent);
-			go.AddComponent<UIWidget>();
-			return go.AddComponent<SKUAwardItem>();
-		}
-
-		static GameObject Child(string name, Transform parent)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent);
-			return go;
+			GameRun.Set(picker, "_buttons", Enumerable.Range(0, 3).Select(i => GameRun.Child("Button" + i, picker.transform).AddComponent<BuildMissionModelItemButton>()).ToList());
 		}
 
 		// A tap on the picker's button of that model.
 		static void Pick(GameRun run, BuildMissionsPanel picker, string modelId)
 		{
-			BuildMissionModelItemButton button = Get<List<BuildMissionModelItemButton>>(picker, "_buttons").Single(b => b.gameObject.activeSelf && Get<model.vo.legomodel.ModelGameData>(b, "_modelData").id == modelId);
-			Get<UIEventTrigger>(button, "_button").gameObject.SendMessage("OnClick");
+			BuildMissionModelItemButton button = GameRun.Get<List<BuildMissionModelItemButton>>(picker, "_buttons").Single(b => b.gameObject.activeSelf && GameRun.Get<model.vo.legomodel.ModelGameData>(b, "_modelData").id == modelId);
+			GameRun.Get<UIEventTrigger>(button, "_button").gameObject.SendMessage("OnClick");
 			run.Frames(15);
 		}
 
 		// Sends a notification that reloads the island and waits for it to start again.
 		static void Send(GameRun run, string name)
 		{
-			int started = run.Sent("onSceneStart").Count;
-			run.facade.SendNotification(name);
-			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count > started));
+			run.Opens(() => run.facade.SendNotification(name));
 		}
 
 		// Completes the island's open missions in order, as the debug menu does.
@@ -292,7 +268,7 @@ namespace Game.Tests
 		// The micro build list, a pick, and the model builder's leg.
 		static void BuildMicro(GameRun run, string modelId)
 		{
-			Press(run, Get<BuildButton>(Gui<MicroBuildPanel>(), "switchButton"));
+			Press(run, GameRun.Get<BuildButton>(Gui<MicroBuildPanel>(), "switchButton"));
 			BlueprintPanel list = Gui<BlueprintPanel>();
 			Assert.True(list.isShowingMicrobuilds);
 			int moved = run.Sent("moveMicroBuild").Count;
@@ -306,13 +282,12 @@ namespace Game.Tests
 		// continues back to the island.
 		static void Builder(GameRun run, Action start)
 		{
-			int started = run.Sent("onSceneStart").Count;
-			start();
-			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count > started));
+			run.Opens(start);
 			Assert.Equal("ModelBuilder", run.Proxy<NavigationProxy>().GetCurrentScene());
-			run.facade.SendNotification("debugBuildModel");
-			Gui<BuildModePanel>().OnContinueButtonPress();
-			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count > started + 1));
+			run.Opens(() => {
+				run.facade.SendNotification("debugBuildModel");
+				Gui<BuildModePanel>().OnContinueButtonPress();
+			});
 		}
 
 		static void AssertOnlySceneContentExceptions(GameRun run)
@@ -344,16 +319,6 @@ namespace Game.Tests
 		static T Gui<T>() where T : Component
 		{
 			return GameObject.Find("MainGui").GetComponentInChildren<T>(true);
-		}
-
-		static T Get<T>(object target, string field)
-		{
-			return (T)Field(target, field).GetValue(target);
-		}
-
-		static FieldInfo Field(object target, string field)
-		{
-			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -32,9 +31,7 @@ namespace Game.Tests
 				// Built when the root wakes, after the player has wired the scene, so that the
 				// slots' and obstacles' model fields stay empty.
 				root.AddComponent<Content>().island = island;
-				// The ground and no-build meshes, and one placement marker over both areas.
-				root.transform.Find("ActivityArea/IslandMesh").gameObject.AddComponent<MeshCollider>();
-				root.transform.Find("ActivityArea/NoBuildMesh").gameObject.AddComponent<MeshCollider>();
+				// One placement marker over both areas (the player places the meshes' colliders).
 				root.transform.Find("ActivityArea").gameObject.AddComponent<BoxCollider>().size = new Vector3(380, 20, 180);
 				// The empty lot base plates carry a LODModel.
 				for (int i = 1; i <= 8; i++)
@@ -91,11 +88,11 @@ namespace Game.Tests
 				IngamePanel ingame = GetComponentInChildren<IngamePanel>(true);
 				foreach (string name in new[] { "buildHereBubble", "clearBubbleBunny", "clearBubbleDigger", "clearBubbleMech" })
 				{
-					GameObject template = (GameObject)Field(ingame, name).GetValue(ingame);
+					GameObject template = GameRun.Get<GameObject>(ingame, name);
 					template.AddComponent<UIWidget>();
 					template.AddComponent<BuildButton>();
 				}
-				Make<UISprite>("BuildCategory", ((GameObject)Field(ingame, "buildHereBubble").GetValue(ingame)).transform, Vector3.zero);
+				Make<UISprite>("BuildCategory", GameRun.Get<GameObject>(ingame, "buildHereBubble").transform, Vector3.zero);
 			}
 
 			// One object per element of the island's list (the micro build slot is the player's).
@@ -182,15 +179,14 @@ namespace Game.Tests
 				lines.AddRange(new[] { "Selected", "Deselected", "Sprite" }.Select(w => "BlueprintPanel>Window/Tabs/" + tab + "/" + w + ":UIWidget"));
 			}
 			lines.AddRange(new[] { "3in1", "bricks", "buildings", "vehicles", "creatures", "microbuilds" }.Select(w => "AchivementPanel>AchivementHolder/" + w + ":UIWidget"));
-			Type[] types = typeof(UIWidget).Assembly.GetTypes().Concat(typeof(IslandPanel).Assembly.GetTypes()).ToArray();
 			foreach (string line in lines)
 			{
 				Transform panel = root.transform.Find(line.Substring(0, line.IndexOfAny(new[] { '>', '.' })));
 				string[] part = line.Substring(panel.name.Length + 1).Split(':', '=');
 				if (line[panel.name.Length] == '.')
 				{
-					Component owner = panel.GetComponent(types.First(t => t.Name == panel.name));
-					FieldInfo f = Field(owner, part[0]);
+					Component owner = panel.GetComponent(Player.ComponentType(panel.name));
+					FieldInfo f = GameRun.Field(owner, part[0]);
 					GameObject go = (part[1].StartsWith("/") ? root.transform.Find(part[1].Substring(1)) : panel.Find(part[1])).gameObject;
 					f.SetValue(owner, f.FieldType == typeof(GameObject) ? (object)go : go.GetComponent(f.FieldType));
 					continue;
@@ -203,18 +199,13 @@ namespace Game.Tests
 				}
 				foreach (string type in part[1].Split(','))
 				{
-					at.gameObject.AddComponent(types.First(t => t.Name == type));
+					at.gameObject.AddComponent(Player.ComponentType(type));
 				}
 			}
 			foreach (string island in SceneNames.ALL_ISLANDS)
 			{
 				root.transform.Find("MapPanel/Map/" + island + "_button").GetComponent<BuildButton>().id = island;
 			}
-		}
-
-		static FieldInfo Field(object target, string field)
-		{
-			return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using model;
@@ -207,7 +206,7 @@ namespace Game.Tests
 			});
 			Zoom(1);
 			// A tap on the locked obstacle (the ray path raises OnClearInactive).
-			((Delegate)typeof(Island).GetField("OnClearInactive", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(island)).DynamicInvoke("o1");
+			GameRun.Get<Delegate>(island, "OnClearInactive").DynamicInvoke("o1");
 			Assert.NotNull(Gui("IslandPanel/ClearBubbleInactiveo1"));
 			run.Frames(75);
 			Assert.Null(Gui("IslandPanel/ClearBubbleInactiveo1"));
@@ -295,7 +294,7 @@ namespace Game.Tests
 			source.AddComponent<MeshRenderer>();
 			clouds.cloudSource = source.AddComponent<Cloud>();
 			run.Frames(2);
-			ParticleSystem.Particle[] parts = (ParticleSystem.Particle[])typeof(CloudMachine).GetField("parts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(clouds);
+			ParticleSystem.Particle[] parts = GameRun.Get<ParticleSystem.Particle[]>(clouds, "parts");
 			Assert.Equal(clouds.numClouds * clouds.numSubClouds + 1, parts.Length);
 			Assert.All(parts, p => Assert.True(p.startSize > 0));
 		}

@@ -7,33 +7,19 @@ using model;
 using model.vo;
 using model.vo.island;
 using model.vo.legomodel;
-using view.components.gui;
 
 namespace Game.Tests
 {
 	// The model layer's jobs, through the proxies as StartupCommand registers them.
 	public class ModelTests : System.IDisposable
 	{
-		GameRun run = GameRun.Start(null, AchivementPanelContent);
+		// IslandScene holds the GUI's scene content, the achievement panel's children among it.
+		GameRun run = GameRun.Start(null, IslandScene.Place);
 
 		WorldProxy world { get { return run.Proxy<WorldProxy>(); } }
 		IslandData home { get { return world.getIsland("HomeIsland"); } }
 		List<string> unlocked { get { return run.Proxy<PlayerProxy>().GetUnlockedModelIds(); } }
 		int bricks { get { return run.Proxy<EconomyProxy>().currentBricks; } }
-
-		// The children the achievement panel looks up by name (scene content).
-		static void AchivementPanelContent(string scene, GameObject root)
-		{
-			if (scene == "Bootstrap")
-			{
-				Transform panel = root.GetComponentInChildren<AchivementPanel>(true).transform;
-				foreach (string name in new[] { "AchivementHolder", "3in1", "bricks", "buildings", "vehicles", "creatures", "microbuilds" })
-				{
-					new GameObject(name).AddComponent<UIWidget>().transform.parent = panel;
-				}
-				new GameObject("Label").AddComponent<UILabel>().transform.parent = panel;
-			}
-		}
 
 		public void Dispose()
 		{

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using Cape.Builder.Json;
 using Cape.LegoSdk.Core;
 using LEGO.CoreSDK;
@@ -75,7 +74,7 @@ namespace Game.Tests
 			List<Button> buttons = new List<Button>();
 			foreach (string name in new string[] { "_playButton", "_parentsButton", "_userPanelButton" })
 			{
-				buttons.Add((Button)typeof(Frontpage).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page));
+				buttons.Add(GameRun.Get<Button>(page, name));
 			}
 			buttons[1].onClick.Invoke();
 			run.Frames(1);

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,7 +7,6 @@ using model;
 using model.vo;
 using view;
 using view.components;
-using view.components.frontpage;
 using view.components.gui;
 using view.components.gui.debug;
 using view.components.gui.users;
@@ -19,67 +17,31 @@ namespace Game.Tests
 {
 	public class ShellTests
 	{
-		const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-
-		static void SetField(object o, string field, object value)
-		{
-			o.GetType().GetField(field, Private).SetValue(o, value);
-		}
-
-		static T GetField<T>(object o, string field)
-		{
-			return (T)o.GetType().GetField(field, Private).GetValue(o);
-		}
-
-		static GameObject Child(string name, GameObject parent)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform);
-			return go;
-		}
-
-		// Scene content: the users panel's slot template (brick, choose, delete) and the debug
-		// menu's button template (label, button) with the menu's manager and unlocker.
+		// Scene content beyond IslandScene (which holds the debug menu's button template): the
+		// users panel's slot template (brick, choose, delete) and the debug menu's manager and unlocker.
 		static void Templates(string scene, GameObject root)
 		{
+			IslandScene.Place(scene, root);
 			if (scene == "Frontpage")
 			{
 				UsersPanel panel = root.GetComponentInChildren<UsersPanel>(true);
-				GameObject slot = Child("slotTemplate", panel.gameObject);
-				Child("brick", slot).AddComponent<UISprite>();
-				Child("choose", slot).AddComponent<UIButton>();
-				Child("delete", slot).AddComponent<UIButton>();
-				SetField(panel, "_slotTemplate", slot);
+				GameObject slot = GameRun.Child("slotTemplate", panel.transform);
+				GameRun.Child("brick", slot.transform).AddComponent<UISprite>();
+				GameRun.Child("choose", slot.transform).AddComponent<UIButton>();
+				GameRun.Child("delete", slot.transform).AddComponent<UIButton>();
+				GameRun.Set(panel, "_slotTemplate", slot);
 			}
 			if (scene == "Bootstrap")
 			{
-				DebugMenu menu = root.GetComponentInChildren<DebugMenu>(true);
-				GameObject button = Child("buttonTemplate", root);
-				Child("label", button).AddComponent<UILabel>();
-				Child("button", button).AddComponent<UIButton>();
-				SetField(menu, "_button", button);
-				GameObject manager = Child("DebugMenuManager", root);
-				SetField(manager.AddComponent<DebugMenuManager>(), "_menu", menu);
-				SetField(manager.GetComponent<DebugMenuManager>(), "_debugUnlocker", manager.AddComponent<DebugUnlocker>());
+				GameObject manager = GameRun.Child("DebugMenuManager", root.transform);
+				GameRun.Set(manager.AddComponent<DebugMenuManager>(), "_menu", root.GetComponentInChildren<DebugMenu>(true));
+				GameRun.Set(manager.GetComponent<DebugMenuManager>(), "_debugUnlocker", manager.AddComponent<DebugUnlocker>());
 			}
 		}
 
 		static void Tap(string name, int button = 0)
 		{
 			GameObject.Find(name).GetComponentsInChildren<UIButton>(true)[button].SendMessage("OnClick");
-		}
-
-		// Runs until the scene that the action opens has started.
-		static void Opens(GameRun run, System.Action action)
-		{
-			int started = run.Sent("onSceneStart").Count;
-			action();
-			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count > started));
-		}
-
-		static void Play(GameRun run)
-		{
-			Opens(run, () => GetField<Button>(Object.FindObjectOfType<Frontpage>(), "_playButton").onClick.Invoke());
 		}
 
 		[Fact]
@@ -141,7 +103,7 @@ namespace Game.Tests
 		{
 			GameRun run = GameRun.Start(placing: Templates);
 			UsersPanel panel = Object.FindObjectOfType<UsersPanel>();
-			GetField<Button>(panel, "_openButton").onClick.Invoke();
+			GameRun.Get<Button>(panel, "_openButton").onClick.Invoke();
 			Input.SetKey(KeyCode.Escape, true);
 			run.Frames(1);
 			Assert.Single(run.Sent("deviceBack"));
@@ -153,7 +115,7 @@ namespace Game.Tests
 			run.Frames(1);
 			Assert.True(Engine.QuitRequested);
 
-			Play(run);
+			run.Opens(run.PressPlay);
 			Assert.False(run.facade.HasMediator(UsersPanelMediator.NAME));
 			run.AssertOnlySceneContentExceptions();
 		}
@@ -169,7 +131,7 @@ namespace Game.Tests
 			GameRun run = GameRun.Start();
 			Assert.True(Playing("build_loop").loop);
 
-			Play(run);
+			run.Opens(run.PressPlay);
 			run.Frames(70);
 			Assert.Null(Playing("build_loop"));
 			Assert.Equal(1f, Playing("HomeIsland_music").volume);
@@ -302,12 +264,12 @@ namespace Game.Tests
 		public void TheIntroLoadsAndItsNextButtonOpensAbout()
 		{
 			GameRun run = GameRun.Start();
-			Opens(run, () => run.facade.SendNotification("changeScene", new ChangeSceneVO { SceneId = "about" }));
+			run.Opens(() => run.facade.SendNotification("changeScene", new ChangeSceneVO { SceneId = "about" }));
 			Assert.True(run.facade.HasMediator(IntroMediator.NAME));
 
 			// Sphere2 is pressed through a raycast, which hits nothing in the stand-in engine.
 			Intro intro = Object.FindObjectOfType<Intro>();
-			GetField<Intro.EventHandler>(intro, "OnNextButtonClicked")();
+			GameRun.Get<Intro.EventHandler>(intro, "OnNextButtonClicked")();
 			Assert.Equal("about", ((ChangeSceneVO)run.Sent("changeScene").Last()).SceneId);
 			run.AssertOnlySceneContentExceptions();
 		}
@@ -337,9 +299,9 @@ namespace Game.Tests
 		[Fact]
 		public void TheDebugButtonsOnAnIslandDoTheirWork()
 		{
-			GameRun run = GameRun.Start(placing: (scene, root) => { IslandScene.Place(scene, root); Templates(scene, root); });
+			GameRun run = GameRun.Start(placing: Templates);
 			Object.FindObjectOfType<DebugUnlocker>().IsActive = true;
-			Play(run);
+			run.Opens(run.PressPlay);
 			WorldProxy world = run.Proxy<WorldProxy>();
 			EconomyProxy economy = run.Proxy<EconomyProxy>();
 			int bricks = economy.currentBricks;
@@ -350,8 +312,8 @@ namespace Game.Tests
 			Assert.Equal(run.Proxy<LegoModelProxy>().GetAllLegoModelGameData().Keys.OrderBy(k => k), run.Proxy<PlayerProxy>().GetUnlockedModelIds().OrderBy(k => k));
 
 			// Its button is greyed out in the island's overview mode, which only its slots leave.
-			Opens(run, () => run.facade.SendNotification("debugCompleteCurrentMission"));
-			Opens(run, () => run.facade.SendNotification("debugCompleteCurrentMission"));
+			run.Opens(() => run.facade.SendNotification("debugCompleteCurrentMission"));
+			run.Opens(() => run.facade.SendNotification("debugCompleteCurrentMission"));
 			Assert.True(world.currentIsland.GetMissionData("12").isCompleted);
 
 			// Its type is drawn at random; this seed draws a rebuild of the bunny, which is on the
@@ -361,10 +323,10 @@ namespace Game.Tests
 			Tap("button_debugAddDynamicMission");
 			Assert.Equal(dynamic + 1, world.currentIsland.GetDynamicMissions().Count);
 
-			Opens(run, () => Tap("button_debugUnlockAllIslands"));
+			run.Opens(() => Tap("button_debugUnlockAllIslands"));
 			Assert.All(world.GetAllIslandData(), i => Assert.False(i.isLocked));
 
-			Opens(run, () => Tap("button_debugWorstCaseScenario"));
+			run.Opens(() => Tap("button_debugWorstCaseScenario"));
 			Assert.Equal("31008_Mech", world.currentIsland.GetBuildSlotData("s1").modelGameData.id);
 			run.AssertOnlySceneContentExceptions();
 		}

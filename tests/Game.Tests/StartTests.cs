@@ -1,15 +1,10 @@
-using System;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 using model;
 using model.vo;
 using view;
 using view.components;
-using view.components.frontpage;
 using view.sound;
 
 namespace Game.Tests
@@ -36,7 +31,7 @@ namespace Game.Tests
 		public void PlayOpensTheCurrentIsland()
 		{
 			GameRun run = GameRun.Start();
-			PressPlay(run);
+			run.PressPlay();
 			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count == 2));
 			Assert.Equal("HomeIsland", run.Proxy<NavigationProxy>().GetCurrentScene());
 			Assert.True(run.facade.HasMediator(IslandMediator.NAME));
@@ -57,7 +52,7 @@ namespace Game.Tests
 		public void TheBackKeyOnAnIslandSavesAndReturnsToTheFrontPageAndPlayLoadsTheSaveOnce()
 		{
 			GameRun run = GameRun.Start();
-			PressPlay(run);
+			run.PressPlay();
 			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count == 2));
 			WorldProxy world = run.Proxy<WorldProxy>();
 			world.currentIsland.AddMicroBuild(run.Proxy<LegoModelProxy>().GetLegoModelGameData("Palmtree"), Vector3.one);
@@ -69,7 +64,7 @@ namespace Game.Tests
 			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count == 3));
 			Assert.Equal("Frontpage", run.Proxy<NavigationProxy>().GetCurrentScene());
 
-			PressPlay(run);
+			run.PressPlay();
 			Assert.True(run.RunUntil(() => run.Sent("onSceneStart").Count == 4));
 			Assert.Single(world.currentIsland.GetAllMicroBuildData());
 			run.AssertOnlySceneContentExceptions();
@@ -79,13 +74,7 @@ namespace Game.Tests
 		public void AnIslandOpenedDirectlyStartsTheGameOnThatIslandOnce()
 		{
 			// The engine opens the island scene by name, without Bootstrap.
-			Engine.Reset();
-			GameRun.ResetStatics();
-			GameRun run = new GameRun();
-			run.player = new Player(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-			Application.logMessageReceived += (condition, stackTrace, type) => {
-				if (type == LogType.Exception) run.exceptions.Add(condition + "\n" + stackTrace);
-			};
+			GameRun run = GameRun.Fresh();
 			SceneManager.LoadScene("HomeIsland");
 			Assert.True(run.RunUntil(() => IslandStarted(run, "HomeIsland")));
 			Assert.True(Main.INITIALIZED);
@@ -111,12 +100,6 @@ namespace Game.Tests
 		static bool IslandStarted(GameRun run, string sceneId)
 		{
 			return run.Proxy<NavigationProxy>().GetCurrentScene() == sceneId && run.facade.HasMediator(IslandMediator.NAME) && !run.facade.RetrieveMediator<MainGuiMediator>().IsLoaderPanelShown();
-		}
-
-		static void PressPlay(GameRun run)
-		{
-			Button play = (Button)typeof(Frontpage).GetField("_playButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UnityEngine.Object.FindObjectOfType<Frontpage>());
-			play.onClick.Invoke();
 		}
 
 		// The device back key (Escape) held for one frame.
