@@ -278,9 +278,9 @@ namespace model
 			}
 			
 			// Each of the five types gets one extra share so that a type with no goals can still
-			// be picked. Example: with no open dynamic missions, goalsCount is 0 + 5 = 5 and
-			// maxCountIndex is 0 + 1 = 1, so every type weighs 1.
-			goalsCount += amountInMissions.Values.Count;
+			// be picked; goalsCount becomes the sum of the weights. Example: with no open dynamic
+			// missions, maxCountIndex is 0 + 1 = 1, so every type weighs 1 and goalsCount is 5.
+			goalsCount = amountInMissions.Values.Count * (maxCountIndex + 1) - goalsCount;
 			maxCountIndex += 1;
 
 			int rnd = UnityEngine.Random.Range(0, goalsCount);
@@ -289,11 +289,10 @@ namespace model
 			// check random number against the distribution of mission types in the current missions list
 			foreach (KeyValuePair<GoalEnum.GOALTYPE, int> pair in amountInMissions) {
 				// A type's weight is maxCountIndex minus its own count, so rarer types get more
-				// shares. Example: two CLEAR goals and nothing else gives goalsCount 7,
-				// maxCountIndex 3, weights 3,1,3,3,3, cumulative 3,4,7,10,13, and rnd in 0..6. The
-				// ">=" lets rnd 0 to 3 all land on MICROBUILDS.
+				// shares. Example: two CLEAR goals and nothing else gives maxCountIndex 3, weights
+				// 3,1,3,3,3, cumulative 3,4,7,10,13, and rnd in 0..12: rnd 3 lands on CLEAR.
 				cumulative += maxCountIndex - pair.Value;
-				if (cumulative >= rnd) {
+				if (cumulative > rnd) {
 					newGoalType = pair.Key;
 					break;
 				}

@@ -226,6 +226,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACreatureSmashesItsDynamicObstacleAndAcceptingCompletesTheDynamicMission()
+		{
+			// A dynamic clear mission for the bunny, as WorldProxy adds it.
+			Open((data, models) => {
+				Build(data, models, "s1", "31012_FamilyHouse");
+				Build(data, models, "s2", "31021_Bunny");
+				run.Proxy<PlayerProxy>().AwardModel("31021_Bunny");
+				data.AddNewClearActivity(ObstacleEnum.GetObstacleCanClear("31021_Bunny"), "31021_Bunny", string.Empty);
+				data.CheckObstacleStatus(run.Proxy<PlayerProxy>().GetUnlockedModelIds());
+				// Where the engine placed it on an earlier visit (the stand-in's island mesh takes no ray).
+				data.GetAllObstacleData().Single(o => o.isDynamic).position = new Vector3(100, 0, 0);
+			});
+			MissionData mission = home.GetDynamicMissions().Single();
+			string id = mission.GetMainGoal().obstacleId;
+			Zoom(1);
+			Press("IslandPanel/ClearBubbleSmall_c_" + id);
+			Assert.True(run.RunUntil(() => Gui("IslandPanel/RewardBubble_" + id) != null));
+			Assert.True(home.GetObstacleData(id).isReadyToBeCleared);
+			Press("IslandPanel/RewardBubble_" + id);
+			Assert.True(home.GetObstacleData(id).isCleared);
+			Assert.True(mission.isCompleted);
+		}
+
+		[Fact]
 		public void AZoomToASlotEndsInTheBuilder()
 		{
 			Open((data, models) => Build(data, models, "s1", "31012_FamilyHouse"));

@@ -130,6 +130,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void FromNoOpenDynamicMissionTheGeneratorDrawsRebuildAndRebuildSkuMissions()
+		{
+			// Missions 10 and 12: the bunny on s2 can be rebuilt; the SKU missions' sets are not owned.
+			home.SetModelBuild("s1", Model("31012_FamilyHouse"));
+			home.SetModelBuild("s2", Model("31021_Bunny"));
+			HashSet<GoalEnum.GOALTYPE> drawn = new HashSet<GoalEnum.GOALTYPE>();
+			for (int seed = 0; seed < 20; seed++)
+			{
+				UnityEngine.Random.InitState(seed);
+				world.AddDynamicMission();
+				foreach (MissionData mission in home.GetDynamicMissions().Where(m => !m.isCompleted))
+				{
+					drawn.Add(mission.GetMainGoal().type);
+					mission.isCompleted = true;
+				}
+			}
+			Assert.Contains(GoalEnum.GOALTYPE.REBUILD, drawn);
+			Assert.Contains(GoalEnum.GOALTYPE.REBUILD_SKU, drawn);
+		}
+
+		[Fact]
 		public void AddDynamicMissionAddsAMissionOfAKindTheCodeMakes()
 		{
 			// With nothing built, a clear mission is the only kind that can be made.

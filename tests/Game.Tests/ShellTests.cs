@@ -316,10 +316,10 @@ namespace Game.Tests
 			run.Opens(() => run.facade.SendNotification("debugCompleteCurrentMission"));
 			Assert.True(world.currentIsland.GetMissionData("12").isCompleted);
 
-			// Its type is drawn at random; this seed draws a rebuild of the bunny, which is on the
-			// only slot that no mission asks for.
+			// Its type is drawn at random; this seed draws a micro build mission at the bunny, which
+			// is on the only slot that no mission asks for.
 			int dynamic = world.currentIsland.GetDynamicMissions().Count;
-			Random.InitState(0);
+			Random.InitState(1);
 			Tap("button_debugAddDynamicMission");
 			Assert.Equal(dynamic + 1, world.currentIsland.GetDynamicMissions().Count);
 
