@@ -1,4 +1,4 @@
-// Stand-in for the LEGO Core SDK legal policies (cookie, privacy, terms): logged and shown through the configured view, if any.
+// Stand-in for the LEGO Core SDK legal policies (cookie, privacy, terms): logged, and open as a popup until closed; a configured view is handed the show.
 using System;
 using System.Collections.Generic;
 using LEGO.CoreSDK.Legal.Unity;
@@ -30,22 +30,21 @@ namespace LEGO.CoreSDK.Legal
 		private GameObject openObject;
 		private Action openClosed;
 
-		// A null type shows all policies. Without a configured PolicyView the popup closes at once;
-		// with one, a PolicyBehaviour exists until the view completes or Close is called.
+		// A null type shows all policies. The popup, a PolicyBehaviour, exists until it is closed:
+		// by a configured PolicyView's completion, or by Close (the SDK's own popup has no other).
 		public void Show(Action onClosed, PolicyType? policyType)
 		{
 			Debug.Log("[LEGOSDK] Showing policies: " + (policyType.HasValue ? policyType.Value.ToString() : "all"));
 			Close();
-			IPolicyView view = LEGOSDK.Configuration != null ? LEGOSDK.Configuration.PolicyView : null;
-			if (view == null)
-			{
-				if (onClosed != null) onClosed();
-				return;
-			}
-			openView = view;
 			openClosed = onClosed;
 			openObject = new GameObject("PolicyBehaviour");
 			openObject.AddComponent<PolicyBehaviour>();
+			IPolicyView view = LEGOSDK.Configuration != null ? LEGOSDK.Configuration.PolicyView : null;
+			if (view == null)
+			{
+				return;
+			}
+			openView = view;
 			Locale locale = new Locale();
 			view.Show(delegate(Locale l) { return new LegalPolicies(); }, locale, new Locale[] { locale }, policyType, Closed);
 		}
@@ -54,16 +53,15 @@ namespace LEGO.CoreSDK.Legal
 		public void Close()
 		{
 			IPolicyView view = openView;
-			if (view == null) return;
 			Closed();
-			view.Close();
+			if (view != null) view.Close();
 		}
 
 		private void Closed()
 		{
-			if (openView == null) return;
+			if (openObject == null) return;
 			Action onClosed = openClosed;
-			if (openObject != null) UnityEngine.Object.Destroy(openObject);
+			UnityEngine.Object.Destroy(openObject);
 			openView = null;
 			openObject = null;
 			openClosed = null;

@@ -10,11 +10,8 @@ namespace UnityEngine
 
 		public float progress { get; internal set; }
 
-		public bool allowSceneActivation { get; set; }
-
 		internal AsyncOperation()
 		{
-			allowSceneActivation = true;
 			readyFrame = Time.frameCount + 1;
 			Engine.operations.Add(this);
 		}

@@ -30,7 +30,7 @@ namespace UnityEngine
 		private static int lastScene = 1;
 
 		// Game time added by each frame.
-		public static float FrameTime { get; set; } = 1f / 30f;
+		public static float FrameTime { get; } = 1f / 30f;
 
 		// Application.persistentDataPath and the PlayerPrefs file.
 		public static string DataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
@@ -393,10 +393,6 @@ namespace UnityEngine
 					{
 						op.progress = 0.9f;
 						op.readyFrame = Time.frameCount + 1;
-						continue;
-					}
-					if (!op.allowSceneActivation)
-					{
 						continue;
 					}
 					operations.Remove(op);

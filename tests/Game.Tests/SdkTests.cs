@@ -68,8 +68,8 @@ namespace Game.Tests
 		[Fact]
 		public void TheParentsButtonShowsEveryPolicyAndBlocksTheFrontPageUntilItCloses()
 		{
-			PolicyView view = null;
-			GameRun run = StartWith((config, root) => config.PolicyView = view = root.AddComponent<PolicyView>());
+			// The shipped configuration names no policy view: the SDK's own popup opens.
+			GameRun run = StartWith((config, root) => { });
 			Frontpage page = UnityEngine.Object.FindObjectOfType<Frontpage>();
 			List<Button> buttons = new List<Button>();
 			foreach (string name in new string[] { "_playButton", "_parentsButton", "_userPanelButton" })
@@ -78,11 +78,12 @@ namespace Game.Tests
 			}
 			buttons[1].onClick.Invoke();
 			run.Frames(1);
-			Assert.Equal(new PolicyType?[] { null }, view.shown);
+			Assert.Contains("[LEGOSDK] Showing policies: all", logs);
 			Assert.All(buttons, b => Assert.False(b.interactable));
-			view.close();
+			Assert.DoesNotContain("[CapeLegoSdk] All policies popup closed", logs);
+			LEGOSDK.Policies.Close();
 			run.Frames(2);
-			Assert.Contains("[CapeLegoSdk] All policies popup closed", logs);
+			Assert.Single(logs, "[CapeLegoSdk] All policies popup closed");
 			Assert.All(buttons, b => Assert.True(b.interactable));
 			run.AssertOnlySceneContentExceptions();
 		}
