@@ -29,8 +29,8 @@ namespace controller
 		}
 
 		/// <summary>
-		/// Starts the game in memory over from the sitemap, as on the first start. A save must not
-		/// be loaded into the world it came from: its micro builds would be added twice.
+		/// Starts the game in memory over from the sitemap, as on the first start. A save then
+		/// loads into a fresh world, so what it leaves out is not kept from the last one.
 		/// </summary>
 		public static void ResetGame(IFacade facade)
 		{

@@ -82,9 +82,8 @@ namespace model {
 
 			foreach(string s in paths)
 			{
-				// Keeps only the last path segment. This assumes '/' separators, which
-				// Directory.GetDirectories may not return on every platform.
-				list.Add(s.Substring(s.LastIndexOf("/")+1));
+				// Keeps only the last path segment, whatever separator the platform uses.
+				list.Add(Path.GetFileName(s));
 			}
 
 			return list;

@@ -187,9 +187,7 @@ namespace model {
 			{
 				string islandId = (Facade.RetrieveProxy(WorldProxy.NAME) as WorldProxy).currentIslandId;
 				
-				// On an Island view with no current island, neither the sound handlers nor
-				// OnSoundResourcesLoaded run, so sceneSoundsLoaded stays false and
-				// onSceneLoadComplete is never sent.
+				// On an Island view with no current island there are no island sounds to load.
 				if (islandId != string.Empty)
 				{
 					Scripts.Core.helpers.ResourceLoader.Instance.OnQueueEmpty += OnSoundResourcesLoaded;
@@ -197,6 +195,10 @@ namespace model {
 
 					string[] ids = { view.components.sound.SoundNames.GetIslandMusicName(islandId), view.components.sound.SoundNames.GetIslandAmbienceName(islandId) };
 					Scripts.Core.helpers.ResourceLoader.Instance.LoadResources(ids, new string[]{ "Sound/" + view.components.sound.SoundNames.GetIslandMusicName(islandId), "Sound/" + view.components.sound.SoundNames.GetIslandAmbienceName(islandId) });
+				}
+				else
+				{
+					OnSoundResourcesLoaded();
 				}
 			}
 			else

@@ -213,10 +213,10 @@ namespace model
 			if (_rewardedSKUs.Count == 0) {
 				return null;
 			} else {
-				// Only the oldest queued SKU is returned, and the whole queue is emptied, so any
-				// later ones are dropped.
+				// The oldest queued SKU is returned and taken off the queue; later ones wait for
+				// the next call.
 				RewardData reward = _rewardedSKUs[0];
-				_rewardedSKUs.Clear();
+				_rewardedSKUs.RemoveAt(0);
 				return reward;
 			}
 		}
@@ -224,7 +224,7 @@ namespace model
 		#region Dynamic missions
 
 		public void CheckDynamicMissions(bool doAdd = false) {
-			if (allIslands == null) {
+			if (!allIslands.ContainsKey(currentIslandId)) {
 				return;
 			}
 			List<MissionData> dynamicMissions = currentIsland.GetDynamicMissions().Where(m => !m.isCompleted).ToList();
@@ -372,7 +372,7 @@ namespace model
 				return true;
 			}
 
-			return true;
+			return false;
 		}
 		
 		private bool AddNewClearMission() {

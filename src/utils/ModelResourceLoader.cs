@@ -184,7 +184,7 @@ namespace utils
 
 			yield return StartCoroutine(DoLoadModelData(modelId));
 			
-			List<string> bricks = currentModelData.brickDesignIds;
+			List<string> bricks = ModelResources.Instance.GetModelData(modelId).brickDesignIds;
 			for(int i = 0; i < bricks.Count; i++)
 			{
 				ResourceRequest rqt = Resources.LoadAsync<GameObject>(MAIN_BRICK_MESH_PATH + bricks[i]);

@@ -459,7 +459,7 @@ namespace utils {
 
 		/// <summary>
 		/// Sounds are unloaded from the SoundManager before dropping them from the cache; the
-		/// prebuild object is destroyed, the low prebuild only forgotten.
+		/// prebuild object and its effect are destroyed, the low prebuild only forgotten.
 		/// </summary>
 		public void RemoveLegoModelAssets(string id)
 		{
@@ -486,6 +486,11 @@ namespace utils {
 				{
 					GameObject.Destroy(prebuilds[id]);
 					prebuilds.Remove(id);
+				}
+				if(HasPrebuildEffect(id))
+				{
+					GameObject.Destroy(prebuildEffects[id]);
+					prebuildEffects.Remove(id);
 				}
 				if(HasModelData(id))
 				{
@@ -625,9 +630,7 @@ namespace utils {
 		{
 			if(totalFilesToLoad == 0)
 				return 0;
-			// Integer division, so this yields 0 until everything is loaded, then 1; e.g. 3/5
-			// gives 0.
-			return totalLoaded / totalFilesToLoad;
+			return (float)totalLoaded / totalFilesToLoad;
 		}
 
 		void OnGUI()

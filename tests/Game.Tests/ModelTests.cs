@@ -7,6 +7,7 @@ using model;
 using model.vo;
 using model.vo.island;
 using model.vo.legomodel;
+using model.vo.state;
 
 namespace Game.Tests
 {
@@ -29,6 +30,12 @@ namespace Game.Tests
 		ModelGameData Model(string id)
 		{
 			return run.Proxy<LegoModelProxy>().GetLegoModelGameData(id);
+		}
+
+		// An unlocked island of its own, from its level XML.
+		static IslandData Island(string content)
+		{
+			return new IslandData(XElement.Parse("<island id='t' locked='false'><camera/>" + content + "</island>"));
 		}
 
 		[Fact]
@@ -64,6 +71,23 @@ namespace Game.Tests
 			Assert.Equal(new[] { "31021_Bunny", "31021_Cat" }, unlocked);
 			Assert.Equal(50, bricks);
 			Assert.Equal(achievements, run.Proxy<AchivementProxy>().GetState().ToString());
+		}
+
+		[Fact]
+		public void LoadingTheWorldStateAgainKeepsEachMicroBuildOnce()
+		{
+			home.AddMicroBuild(Model("Palmtree"), Vector3.zero);
+			world.SetState(world.GetWorldState());
+			Assert.Single(home.GetAllMicroBuildData());
+		}
+
+		[Fact]
+		public void AWorldStateWithNoCurrentIslandIsLoaded()
+		{
+			WorldState state = world.GetWorldState();
+			state.currentIsland = string.Empty;
+			world.SetState(state);
+			Assert.Equal(string.Empty, world.currentIslandId);
 		}
 
 		[Fact]
@@ -127,6 +151,23 @@ namespace Game.Tests
 			Assert.Contains("31019_Monkey", unlocked);
 			Assert.Equal("31019", world.GetLatestRewardedSKU().skuId);
 			Assert.Equal(55, bricks);
+		}
+
+		[Fact]
+		public void AFailedGoalBeforeACelebrationGoalKeepsTheMissionOpen()
+		{
+			IslandData island = Island("<buildslot id='s1'/><mission id='m'><goal slot-id='s1' model-required='31012_FamilyHouse'/><goal celebration-id='d1'/></mission>");
+			island.CheckMissionStatus();
+			Assert.False(island.GetMissionData("m").isCompleted);
+		}
+
+		[Fact]
+		public void AnAutoAwardedDecorationWithPartsUnlocksItsFirstLockedPart()
+		{
+			IslandData island = Island("<decoration id='d1'><part index='1' id='d1a'/></decoration><decoration id='d1a'/>"
+				+ "<mission id='m'><reward decoration-id='d1' auto-award='true'/></mission>");
+			island.CheckMissionStatus();
+			Assert.False(island.GetDecorationData("d1a").isLocked);
 		}
 
 		[Fact]

@@ -394,9 +394,8 @@ namespace model.parsers
                     microbuildState.connectedBuildSlotIds = Separator.AsList(microbuildElement.AttributeValueOrDefault(connectedBuildSlotIds));
                     microbuildState.modelId = microbuildElement.AttributeValueOrDefault(modelId);
                     microbuildState.position = Separator.AsVector3(microbuildElement.AttributeValueOrDefault(position,"0,0,0"));
-                    // The default rotation is "0,0,0,0", which gives an all-zero quaternion, not
-                    // the identity rotation.
-                    microbuildState.rotation = Separator.AsQuaternion(microbuildElement.AttributeValueOrDefault(rotation, "0,0,0,0"));
+                    // A missing rotation is the identity rotation.
+                    microbuildState.rotation = Separator.AsQuaternion(microbuildElement.AttributeValueOrDefault(rotation, "0,0,0,1"));
 
                     islandState.microBuildStates.Add(microbuildState);
                 }

@@ -19,8 +19,8 @@ namespace model.vo.island
 			id 			   = data.AttributeValueOrDefault("id");
 			parts = new List<string>();
 
-			// The index is compared as a string, so "10" sorts before "2".
-			var partsList = data.Descendants("part").OrderBy(p => p.AttributeValueOrDefault("index"));
+			// Parts are ordered by their index as a number, so "2" comes before "10".
+			var partsList = data.Descendants("part").OrderBy(p => int.Parse(p.AttributeValueOrDefault("index", "0")));
 
 			foreach (XElement part in partsList) {
 				parts.Add(part.AttributeValueOrDefault("id"));

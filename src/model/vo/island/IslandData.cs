@@ -202,8 +202,8 @@ namespace model.vo.island {
 				}
 			}
 
-			// Microbuilds are added without clearing the dictionary first. A second SetState on
-			// the same instance that restores an id already present throws in Add.
+			// Microbuilds come only from the saved state, so the ones already there are dropped.
+			microbuildData.Clear();
 			foreach(MicrobuildState mb in state.microBuildStates){
 				MicrobuildData newData = new MicrobuildData();
 				newData.SetState(mb);
@@ -335,9 +335,9 @@ namespace model.vo.island {
 					complete &= goal.rebuildSKU == buildslotData[goal.slotId].modelGameData.sku;
 					break;
 				case GoalEnum.GOALTYPE.CELEBRATION:
-					// This resets complete to true, which overrides any earlier goal in the array
-					// that had failed.
-					complete = true;
+					// A celebration goal has no condition of its own, so it keeps the other goals'
+					// result.
+					complete &= true;
 					break;
 				}
 			}
@@ -402,13 +402,13 @@ namespace model.vo.island {
 					foreach(string decoId in reward.decorationId){
 						DecorationData decoData = GetDecorationData(decoId);
 						// The reward is redirected to the first part that is still locked, so
-						// parts unlock one at a time. Note that the unlock below still applies to
-						// decoData, which is the parent and not the part.
+						// parts unlock one at a time, and the unlock below applies to that part.
 						if(decoData.HasParts()){	// only the first part should be locked at a time.
 							foreach(string partId in decoData.parts){
 								DecorationData partDecoData = GetDecorationData(partId);
 								if(partDecoData.isLocked){
 									reward.decorationId = new string[]{partId};
+									decoData = partDecoData;
 									break;
 								}
 							}
