@@ -226,6 +226,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnAcceptForAnObstacleWhoseModelIsGoneIsTaken()
+		{
+			// As when a reload finds the obstacle ready but its model busy clearing another.
+			Open();
+			run.facade.SendNotification("guiEvent", new GuiVO { type = GuiVO.GUI_TYPE.CLEAR_OBSTACLE_ACCEPT, obstacleId = "o1" });
+			Assert.False(island.GetObstacle("o1").HasModel());
+			run.AssertOnlySceneContentExceptions();
+		}
+
+		[Fact]
 		public void ACreatureSmashesItsDynamicObstacleAndAcceptingCompletesTheDynamicMission()
 		{
 			// A dynamic clear mission for the bunny, as WorldProxy adds it.
@@ -305,6 +315,24 @@ namespace Game.Tests
 			// 20 past the east area's near edge (local x -90) in the drag's direction, not its centre.
 			Assert.Equal("east", camera.transform.parent.name);
 			Assert.Equal(-70, camera.roamingPlaneOffset.x, 1);
+		}
+
+		[Fact]
+		public void WavesStepAtTheirFramesPerSecond()
+		{
+			run = GameRun.Fresh();
+			GameObject wave = new GameObject("Wave");
+			MeshRenderer renderer = wave.AddComponent<MeshRenderer>();
+			TextureAnimator waves = new GameObject("Waves").AddComponent<TextureAnimator>();
+			waves.WaveMeshes = new[] { wave };
+			waves.x = 8;
+			waves.y = 1;
+			waves.minAnimations = 1;
+			waves.maxAnimations = 2;
+			waves.FPS = 30;
+			// At 30 frames per second the sheet has moved past its first tile within 6 frames.
+			run.Frames(6);
+			Assert.True(renderer.material.mainTextureOffset.x > 0);
 		}
 
 		[Fact]

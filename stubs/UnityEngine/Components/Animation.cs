@@ -24,6 +24,11 @@ namespace UnityEngine
 			return false;
 		}
 
+		public bool IsPlaying(string name)
+		{
+			return false;
+		}
+
 		public void CrossFade(string animation)
 		{
 		}

@@ -29,5 +29,10 @@ namespace UnityEngine
 		{
 			return new RaycastHit[0];
 		}
+
+		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents)
+		{
+			return new Collider[0];
+		}
 	}
 }

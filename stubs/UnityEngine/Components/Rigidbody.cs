@@ -5,10 +5,5 @@ namespace UnityEngine
 	{
 		public bool isKinematic { get; set; }
 		public RigidbodyInterpolation interpolation { get; set; }
-
-		public RaycastHit[] SweepTestAll(Vector3 direction, float maxDistance)
-		{
-			return new RaycastHit[0];
-		}
 	}
 }

@@ -114,6 +114,7 @@ namespace view.components.island {
 		/// <returns>The random position.</returns>
 		public Vector3 GetRandomPosition() {
 			RaycastHit hit;
+			RaycastHit noBuildHit;
 			int insideIndex = 0;
 
 			// Build slot colliders are gathered once, on first call; slots added later are not
@@ -150,11 +151,10 @@ namespace view.components.island {
 				if (islandMeshCollider.Raycast(new Ray(randPos, Vector3.down), out hit, float.PositiveInfinity) == false)
 					continue;
 
-				if (noBuildMeshCollider.Raycast(new Ray(randPos, Vector3.down), out hit, float.PositiveInfinity))
+				if (noBuildMeshCollider.Raycast(new Ray(randPos, Vector3.down), out noBuildHit, float.PositiveInfinity))
 					continue;
 
-				// hit here is the island hit, because the no-build raycast missed and did not
-				// overwrite it.
+				// hit here is the island hit; the no-build raycast writes its own.
 				return hit.point;
 			}
 

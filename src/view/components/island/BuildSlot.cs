@@ -181,7 +181,8 @@ namespace view.components.island {
 			Destroy(model);
 			model = null;
 			foreach(Transform t in existingChildren) {
-				t.gameObject.SetActive(true);
+				if (t != null)
+					t.gameObject.SetActive(true);
 			}
 			// Materials are shared again on the next add or touch.
 			uniquifiedMaterials = false;

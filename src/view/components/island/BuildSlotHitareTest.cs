@@ -19,7 +19,7 @@ namespace view.components.island {
 		private Vector3 _lastOkPos;
 
 		public void Awake() {
-			// A kinematic rigidbody is needed for trigger events and SweepTestAll on this object.
+			// A kinematic rigidbody is needed for trigger events on this object.
 			if (gameObject.GetComponent<Rigidbody>() == null) {
 				Rigidbody rb = gameObject.AddComponent<Rigidbody>();
 				rb.isKinematic = true;
@@ -182,11 +182,12 @@ namespace view.components.island {
 		}
 
 		public bool ForceCheckPosition() {
-			// A short sweep stands in for an overlap query to refresh the no-build flag.
-			RaycastHit[] allOverlaps = GetComponent<Rigidbody>().SweepTestAll(Vector3.forward, 1);
+			// An overlap query over the box refreshes the no-build flag; a sweep would miss
+			// colliders the box already overlaps.
+			Collider[] allOverlaps = Physics.OverlapBox(mainCollider.bounds.center, mainCollider.bounds.extents);
 			insideNoBuildArea = false;
-			foreach (RaycastHit hit in allOverlaps) {
-				if (hit.collider.gameObject.GetComponent<NoBuildMesh>() != null) {
+			foreach (Collider hit in allOverlaps) {
+				if (hit.gameObject.GetComponent<NoBuildMesh>() != null) {
 					insideNoBuildArea = true;
 				}
 			}

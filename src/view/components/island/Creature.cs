@@ -276,6 +276,7 @@ public class Creature : MonoBehaviour {
 		while(!oanim.IsTotallyDestroyed()){
 			oanim.DoAnimationStep();
 			if (oanim.GetCurTransform() != curTrans){
+				curTrans = oanim.GetCurTransform();
 				ld = oanim.GetCurTransform().position-transform.position;
 				ld.y = 0;
 				dir = Quaternion.LookRotation(ld,Vector3.up);
@@ -312,7 +313,7 @@ public class Creature : MonoBehaviour {
 	Vector3 lastPos = Vector3.zero;
 	float actualVelocity{
 		get{
-			return Vector3.Distance(transform.position,lastPos);	
+			return Vector3.Distance(transform.position,lastPos) / Time.deltaTime;	
 		}
 	}
 	public virtual void LookAtPosition(Vector3 position) {

@@ -707,7 +707,7 @@ namespace view.components.island
 			{
 				case GuiVO.GUI_TYPE.CLEAR_OBSTACLE_ACCEPT:
 					Obstacle os = GetObstacle(gui.obstacleId);
-					Creature crea = os.model.GetComponent<Creature>();
+					Creature crea = os.HasModel() ? os.model.GetComponent<Creature>() : null;
 					if (os.HasModel())
 					{
 						os.RemoveModel();
@@ -1431,6 +1431,7 @@ namespace view.components.island
 		{
 			foreach (RewardBrick rb in rewardBricks)
 			{
+				rb.hasBeenCollected = true;
 				iTween.Stop(rb.gameObject);
 				Destroy(rb.gameObject);
 

@@ -28,8 +28,8 @@ namespace view.components.island
         private void Start()
         {
             AmountOfFrames = x * y;
-            // This is a period in seconds. For example, FPS 6 gives 0.1 s between frames.
-            TimePrFrame = FPS / 60f;
+            // This is a period in seconds. For example, FPS 10 gives 0.1 s between frames.
+            TimePrFrame = 1f / FPS;
             foreach (GameObject w in WaveMeshes)
             {
                 // Each tile covers 1/x by 1/y of the texture. For example, x=4 and y=2 gives a
@@ -63,8 +63,8 @@ namespace view.components.island
                 }
 
                 CurrentFrame++;
-                // The frame counter allows AmountOfFrames+1 steps before a reset.
-                if (CurrentFrame > AmountOfFrames)
+                // The frame counter allows AmountOfFrames steps before a reset.
+                if (CurrentFrame >= AmountOfFrames)
                 {
                     FindNextWaves();
                 }

@@ -305,14 +305,14 @@ namespace view.components.island
             {
                 case CreatureState.IDLE:
                 case CreatureState.WAITING:
-                    if (canAnimate && modelAnimation.GetComponent<Animation>().name != animIdleName)
+                    if (canAnimate && !modelAnimation.IsPlaying(animIdleName))
                     {
                         modelAnimation.CrossFade(animIdleName);
                     }
                     break;
 
                 case CreatureState.PATROL:
-                    if (canAnimate && modelAnimation.GetComponent<Animation>().name != animMoveName)
+                    if (canAnimate && !modelAnimation.IsPlaying(animMoveName))
                     {
                         modelAnimation.CrossFade(animMoveName);
                     }
@@ -324,7 +324,7 @@ namespace view.components.island
                     break;
 
                 case CreatureState.SMASHING:
-                    if (canAnimate && modelAnimation.GetComponent<Animation>().name != animSmashName)
+                    if (canAnimate && !modelAnimation.IsPlaying(animSmashName))
                     {
                         modelAnimation.CrossFade(animSmashName);
                     }
