@@ -282,6 +282,7 @@ namespace view
 							// HandleOnAssetLoaded; otherwise it happens at once.
 							if(!legoModelProxy.HasModel(guiVO.legoModelId))
 							{
+								legoModelProxy.OnAssetLoaded -= HandleOnAssetLoaded;
 								legoModelProxy.OnAssetLoaded += HandleOnAssetLoaded;
 								legoModelProxy.LoadModel(guiVO.legoModelId);
 							}

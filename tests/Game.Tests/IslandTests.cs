@@ -156,6 +156,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ANestedDepthSortDrawsItsWidgetUnderItsOwnChildren()
+		{
+			// As the blueprint window sorts its widgets: Outer lists Inner (a sorter of A and B) and C.
+			GameRun.Fresh();
+			GameObject[] w = new[] { "Outer", "Inner", "A", "B", "C" }.Select(n => new GameObject(n)).ToArray();
+			foreach (GameObject go in w)
+			{
+				go.AddComponent<UIWidget>();
+			}
+			w[1].AddComponent<DepthSort>().children = new[] { w[2], w[3] };
+			DepthSort outer = w[0].AddComponent<DepthSort>();
+			outer.children = new[] { w[1], w[4] };
+			Assert.Equal(14, outer.UpdateDepth(10));
+			Assert.Equal(new[] { 10, 11, 12, 13, 14 }, w.Select(go => go.GetComponent<UIWidget>().depth));
+		}
+
+		[Fact]
 		public void TheRepairBubbleAndButtonGoToTheBuilderWithTheBrokenModules()
 		{
 			Open((data, models) => {
@@ -223,6 +240,21 @@ namespace Game.Tests
 			Assert.Equal(GuiVO.GUI_TYPE.CLEAR_OBSTACLE_ACCEPT, ((GuiVO)run.Sent("guiEvent").Last()).type);
 			Assert.False(island.GetObstacle("o1").HasModel());
 			Assert.Null(Gui("IslandPanel/RewardBubble_o1"));
+		}
+
+		[Fact]
+		public void AClearGoalOnAnObstacleWithoutDataShowsNoBubble()
+		{
+			// Mission 11 (clear o1) is open once the bunny is built.
+			Open((data, models) => {
+				Build(data, models, "s1", "31012_FamilyHouse");
+				Build(data, models, "s2", "31021_Bunny");
+			});
+			home.RemoveObstacle("o1");
+			Zoom(1);
+			Assert.True(home.GetMissionData("11").isActive);
+			Assert.Null(Gui("IslandPanel/ClearBubble_c_o1"));
+			run.AssertOnlySceneContentExceptions();
 		}
 
 		[Fact]

@@ -24,6 +24,7 @@ namespace view.components
         public event System.EventHandler<BuildMissionSelectedEvent> OnBuildSelected;
 
         ModelGameData _modelData;
+        private Material _material;
 
         private Vector2 _inPos;
         private Vector2 _outPos;
@@ -68,8 +69,13 @@ namespace view.components
             // "Models/abc/ImageLarge/abc".
             var tex2d = Resources.Load<Texture>("Models/" + _modelData.id + "/ImageLarge/" + _modelData.id) as Texture2D;
             // A new material is created on every Show, so the texture assigned below belongs to
-            // this button alone.
-            _modelImage.material = new Material(mat);
+            // this button alone; the one made by the previous Show is destroyed.
+            if (_material != null)
+            {
+                Destroy(_material);
+            }
+            _material = new Material(mat);
+            _modelImage.material = _material;
 
             if (markAsDisabled)
             {

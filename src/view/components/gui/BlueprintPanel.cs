@@ -55,6 +55,7 @@ namespace view.components.gui
 		public BuildslotData currentBuildslotData { get; set; }
 	
 		private List<GameObject> blueprintButtons = new List<GameObject>();
+		private List<Material> blueprintMaterials = new List<Material>();
 		private Dictionary<string, LegoModelVO> legomodelVO;
 		
 		private Dictionary<Texture, KeyValuePair<UITexture,Shader>> blueprintTextures = new Dictionary<Texture, KeyValuePair<UITexture, Shader>>();
@@ -136,8 +137,7 @@ namespace view.components.gui
 		}
 
 		/// <summary>
-		/// Destroys the buttons but leaves them in blueprintButtons, so the list keeps growing with
-		/// destroyed objects on each refresh.
+		/// Destroys the buttons and the materials made for their images.
 		/// </summary>
 		private void Clear()
 		{
@@ -145,6 +145,12 @@ namespace view.components.gui
 			{
 				UnityEngine.Object.Destroy(obj);
 			}
+			blueprintButtons.Clear();
+			foreach (Material mat in blueprintMaterials)
+			{
+				UnityEngine.Object.Destroy(mat);
+			}
+			blueprintMaterials.Clear();
 		}
 
 		private void HandleOnTabButtonRelease(ModelEnum.CATEGORY category)
@@ -354,6 +360,7 @@ namespace view.components.gui
 				}
 				else
 				{
+					nextRowMoveAmount = 0.7f;
 					// Throws FormatException if a non-empty sku is not an integer.
 					skuInt = int.Parse(mgd.sku);
 					// Variants come from every model in the game, not just the filtered list, so
@@ -370,9 +377,9 @@ namespace view.components.gui
 	
 					printIndex = nextIndexWithDifferentSku;
 	
-					// The first sku column stays at the starting x; each later one moves right by
+					// The first column stays at the starting x; each later sku column moves right by
 					// the button width, 30 of gap and the previous column's left margin.
-					if (lastSku > -1)
+					if (lastSku > -1 || pos.y < 0)
 					{
 						pos.x += BLUEPRINT_BUTTON_WIDTH + 30 + blueprintButtonMarginalLeft;
 						pos.y = 0;
@@ -510,6 +517,7 @@ namespace view.components.gui
 						originalShader = Shader.Find("Unlit/Transparent Colored");
 						imageTexture.material = new Material(originalShader);
 					}
+					blueprintMaterials.Add(imageTexture.material);
 					
 					Texture2D imageTex2d = Resources.Load<Texture>("Models/" + mgd.id + "/ImageLarge/"+ mgd.id) as Texture2D;
 
@@ -551,17 +559,15 @@ namespace view.components.gui
 						}
 					}
 
-					// Variants stack downward; entries with no sku use a 1.1 step instead of 0.7,
-					// and that value stays for the rest of this call.
+					// Variants stack downward; entries with no sku use a 1.1 step instead of 0.7.
 					pos.y = pos.y - (blueprintButtonSprite.height * nextRowMoveAmount);
 				}
 			}
 
 			blueprintOriginal.SetActive( false );
 
-			// Hit area width comes from the total blueprint count, not the number of columns
-			// drawn: 10 blueprints give 214 * 10 / 2 = 1070.
-			dragScrollViewHitarea.size = new Vector3(214 * currentBluePrints.Count / 2, -468, 0);
+			// The hit area reaches the right edge of the last column drawn.
+			dragScrollViewHitarea.size = new Vector3(pos.x + BLUEPRINT_BUTTON_WIDTH, -468, 0);
 			dragScrollViewHitarea.center = (dragScrollViewHitarea.size / 2) + new Vector3(0, 30, 0);
 
 			scrollView.ResetPosition();

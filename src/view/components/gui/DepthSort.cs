@@ -95,6 +95,7 @@ namespace view.components.gui
             for (int i = 0; i < widgets.Count; i++)
             {
                 depth++;
+                int childDepth = depth;
                 if (widgets[i].name == "ScrollView")
                 {
                     Debug.Log("ScrollView widget here");
@@ -110,10 +111,10 @@ namespace view.components.gui
                 {
                     // Child panels get the same depth so their draw order follows the widget
                     // order.
-                    childPanel.depth = depth;
+                    childPanel.depth = childDepth;
                 }
 
-                widgets[i].depth = depth;
+                widgets[i].depth = childDepth;
             }
             return depth;
         }

@@ -505,9 +505,9 @@ namespace view.components.gui
 							Obstacle obs = GetObstacle(goal.obstacleId);
 							ObstacleData data = GetObstacleData(goal.obstacleId);
 							
-							// data comes from GetObstacleData, which can return null. A missing
-							// data entry for an obstacle that does exist throws here.
-							if(obs != null && !data.isLocked && data.playerCanClear && !obs.HasModel())
+							// data comes from GetObstacleData, which can return null; such an
+							// obstacle gets no clear bubble.
+							if(obs != null && data != null && !data.isLocked && data.playerCanClear && !obs.HasModel())
 							{
 								if (!bubbles.ContainsKey("c_"+goal.obstacleId))
 								{
@@ -882,9 +882,13 @@ namespace view.components.gui
 			if(islandPanelLocked)
 				return;
 			
+			// The bubble is stored under the owner id that Update gave it, taken before the
+			// accept removes the clearing model.
+			Creature creature = GetObstacle(id).model.GetComponent<Creature>();
+			string ownerId = creature.ParentBuildSlot != null ? creature.ParentBuildSlot.id : id;
 			if(OnAcceptClearDone != null)
 				OnAcceptClearDone.Invoke(id);
-			this.ClearBubble("ac_" + id);
+			this.ClearBubble("ac_" + ownerId);
 		}
 		
 		private void HandleOnSmallClearBubble(string id)

@@ -33,6 +33,7 @@ namespace view.components.gui
 		
 		private TweenScale currentTween;
 		private GameObject tmpObj;
+		private Vector3 waterAndSkyScale;
 		
 		public Color BrickColor
 		{
@@ -52,6 +53,7 @@ namespace view.components.gui
 		private void Awake()
 		{
 			all = new GameObject[]{planeDummy, rotatingBrick.gameObject};
+			waterAndSkyScale = waterAndSky.transform.localScale;
 		}
 
 		public void AddModel(GameObject prefab, bool isIsland, bool isFlying)
@@ -59,6 +61,10 @@ namespace view.components.gui
 			if (current != null)
 			{
 				GameObject.Destroy(current);
+			}
+			if (tmpObj != null)
+			{
+				GameObject.Destroy(tmpObj);
 			}
 			
 			// Islands go under the plane or boat dummy depending on isFlying; everything else uses
@@ -93,8 +99,8 @@ namespace view.components.gui
 				ship.transform.localRotation = Quaternion.identity;
 				tmpObj = ship;
 				
-				Vector3 vec = waterAndSky.transform.localScale;
-				// The backdrop starts at a tenth of its current scale and grows back to it over
+				Vector3 vec = waterAndSkyScale;
+				// The backdrop starts at a tenth of its scale at Awake and grows back to it over
 				// one second.
 				waterAndSky.transform.localScale = vec * 0.1f;
 				iTween.ScaleTo(waterAndSky, iTween.Hash("scale", vec, "time", 1f));

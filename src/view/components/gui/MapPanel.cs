@@ -32,6 +32,7 @@ namespace view.components.gui
 		private bool origScaleSet;
 		private Vector3 origScale;
 		private Transform mapScaleRoot;
+		private IEnumerator closeSequence;
 		
 		public void Awake()
 		{
@@ -117,6 +118,9 @@ namespace view.components.gui
 		{
 			if(value && !mapPanelLocked)
 			{
+				// A close still scaling down would hide the map again when it ends.
+				if(closeSequence != null)
+					StopCoroutine(closeSequence);
 				this.map.gameObject.SetActive(value);
 				// The atlas is fetched again on every open because closing the map clears it.
 				this.mapAtlas = this.map.GetComponentInChildren<UISprite>().atlas;
@@ -130,7 +134,8 @@ namespace view.components.gui
 			{
 				if(scale)
 				{
-					StartCoroutine(ScaleSequence(false, 0.1f, string.Empty));
+					closeSequence = ScaleSequence(false, 0.1f, string.Empty);
+					StartCoroutine(closeSequence);
 				}
 				else
 				{

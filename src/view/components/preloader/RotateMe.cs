@@ -15,9 +15,7 @@ namespace view.components.preloader
         // Update is called once per frame
         public void Update()
         {
-            // With a Rigidbody and global mode, the object turns adjustForce degrees per frame, so
-            // the speed depends on frame rate. The other branches turn adjustForce degrees per
-            // second.
+            // Every branch turns adjustForce degrees per second.
             if (GetComponent<Rigidbody>())
             {
                 if (local)
@@ -29,7 +27,7 @@ namespace view.components.preloader
                 }
                 else
                 {
-                    transform.Rotate(Vector3.up, adjustForce);
+                    transform.Rotate(Vector3.up, Time.deltaTime * adjustForce);
                 }
 
             }
