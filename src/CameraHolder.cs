@@ -131,9 +131,9 @@ public class CameraHolder : MonoBehaviour {
 		var origPath = navigationPath.ToArray();
 		var destPath = navigationPath.ToArray();
 		for(int i=0;i<destPath.Length;i++) {
-			// The index does not depend on i: with 5 path points and 5 look points it is (int)(0.2
-			// * 5) = 1 for every node, so all nodes are pulled toward one look point.
-			int navpidx = (int)(1f/ destPath.Length * navigationLookPath.Length);
+			// Each node is pulled toward its matching look point: with 5 path points and 5 look
+			// points node i uses look point i.
+			int navpidx = (int)((float)i / destPath.Length * navigationLookPath.Length);
 			// Moves each node 25% of the way toward that point (1 - 0.75), so the rail ends at
 			// three quarters of its distance.
 			destPath[i] = destPath[i] + (navigationLookPath[navpidx] -destPath[i])*(1-shrinkto);
@@ -194,16 +194,16 @@ public class CameraHolder : MonoBehaviour {
 	}
 	
 	public Vector3[] GetCameraLookPath() {
-		// The count is taken from navigationPath, not the look path, so the result depends on the
-		// main path's length.
-		return navigationLookPath.Take(navigationPath.Length - 1).ToArray();
+		// Drops the closing point added by SetCameraLookPath, so passing the result back yields
+		// the same path.
+		return navigationLookPath.Take(navigationLookPath.Length - 1).ToArray();
 	}
 
 	public CameraPositionVO GetCameraPosition() {
 		var cv = new CameraPositionVO();
-		// A transition is stored as RESTRICTED so a restored camera never sits in TRANSISTION
-		// waiting for a tween that is not running.
-		cv.state = state == CAMERA_STATE.TRANSISTION ? CAMERA_STATE.RESTRICTED : state;
+		// A transition is stored as RESTRICTED, or as RAIL when flying back to the rail (no area),
+		// so a restored camera never sits in TRANSISTION waiting for a tween that is not running.
+		cv.state = state == CAMERA_STATE.TRANSISTION ? (currentArea != null ? CAMERA_STATE.RESTRICTED : CAMERA_STATE.RAIL) : state;
 		cv.worldPosition = transform.position;
 		cv.worldRotation = transform.rotation;
 		cv.cameraWorldRotation = mainCamera.transform.rotation;
@@ -270,7 +270,7 @@ public class CameraHolder : MonoBehaviour {
 						Vector3 lookAtPos = iTween.PointOnPath(navigationLookPath, currentPathPercent);
 						// A zero vector means no target, and the offset eases back to zero.
 						if(lookAtTarget != Vector3.zero) {
-							lookAtOffset = Vector3.Lerp(lookAtOffset, lookAtPos - lookAtTarget, 2f * Time.deltaTime); 
+							lookAtOffset = Vector3.Lerp(lookAtOffset, lookAtTarget - lookAtPos, 2f * Time.deltaTime); 
 						} else {
 							lookAtOffset = Vector3.Lerp(lookAtOffset, lookAtTarget, 2f * Time.deltaTime); 
 						}
@@ -355,6 +355,7 @@ public class CameraHolder : MonoBehaviour {
 			"position", roamingPosition, 
 			"islocal", true,
 			"time", time, 
+			"delay", delay,
 			"oncompletetarget", gameObject,
 			"oncomplete", "SetState",
 			"oncompleteparams", CAMERA_STATE.RESTRICTED)

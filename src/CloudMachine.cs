@@ -30,9 +30,10 @@ public class CloudMachine : MonoBehaviour {
 		//create clouds
 		clouds.Add(cloudSource);
 		
-		// Random horizontal wind of up to 10 units per second; the y is cleared because
-		// insideUnitCircle fills x and y.
+		// Random horizontal wind of up to 10 units per second; insideUnitCircle fills x and y, so
+		// its y is moved to z.
 		winddir = Random.insideUnitCircle * 10;
+		winddir.z = winddir.y;
 		winddir.y = 0;
 		if(!randomDirection) winddir = nonRandomDir;
 		int count = 0;

@@ -7,6 +7,7 @@ public class LoadingBrickSwapper : MonoBehaviour
 	public Material[] availableColors;
 	
 	private Color brickColor;
+	private Material brickMaterial;
 	public Color BrickColor
 	{
 		get { return brickColor; }
@@ -25,6 +26,8 @@ public class LoadingBrickSwapper : MonoBehaviour
 		if (currentBrick != null)
 		{
 			GameObject.Destroy(currentBrick);
+			// The material instance made for the old brick goes with it.
+			GameObject.Destroy(brickMaterial);
 		}
 		
 		// Each enable picks a random brick name from availableBricks; the array must not be empty.
@@ -37,6 +40,7 @@ public class LoadingBrickSwapper : MonoBehaviour
 		currentBrick.transform.localRotation = Quaternion.identity;
 
 		Material m = currentBrick.GetComponent<MeshRenderer>().material;
+		brickMaterial = m;
 		// The last colour set is reapplied to the freshly created brick.
 		m.color = BrickColor;
 		currentBrick.GetComponent<MeshRenderer>().material = m;

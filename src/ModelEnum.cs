@@ -5,12 +5,11 @@ public class ModelEnum
 	public enum CATEGORY { VEHICLE, BUILDING, CREATURE, MICROBUILD, NONE }
 
 	/// <summary>
-	/// A null category throws on ToUpper. ToUpper uses the current culture, and unrecognised names
-	/// map to NONE.
+	/// A null category throws on ToUpperInvariant. Unrecognised names map to NONE.
 	/// </summary>
 	public static CATEGORY ParseCategory (string category)
 	{
-		switch (category.ToUpper())
+		switch (category.ToUpperInvariant())
 		{
 			case "VEHICLE": return CATEGORY.VEHICLE;
 			case "BUILDING": return CATEGORY.BUILDING;

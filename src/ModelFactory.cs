@@ -48,9 +48,8 @@ public class ModelFactory : MonoBehaviour {
     
     public Bounds GetAllBounds (GameObject go) {
         MeshRenderer[] renderers = go.GetComponentsInChildren<MeshRenderer> ();
-        // Throws when go has no MeshRenderer. The first box uses the transform position, not the
-        // bounds centre.
-        Bounds bounds = new Bounds (renderers [0].transform.position, renderers [0].bounds.size);
+        // Throws when go has no MeshRenderer.
+        Bounds bounds = new Bounds (renderers [0].bounds.center, renderers [0].bounds.size);
         for (int i = 1; i < renderers.Length; i++) {
             bounds.Encapsulate (renderers [i].bounds);
         }
@@ -285,10 +284,13 @@ public class ModelFactory : MonoBehaviour {
 				}
 			}
 
-            // Rewinds the same stream for a second pass over the XML; the first pass only fills
-            // groupIds, so every group is known before any brick is placed and assigned to one.
+            // Rewinds the same stream for a second pass over the XML with a new reader, as the first
+            // has read to the end; the first pass only fills groupIds, so every group is known
+            // before any brick is placed and assigned to one.
             xmlStream.Position = 0;
-            reader.ResetState();
+            reader = new XmlTextReader (xmlStream);
+            reader.XmlResolver = null;
+            reader.WhitespaceHandling = WhitespaceHandling.None;
 
             while (reader.Read ()) {
 				switch (reader.NodeType) {
@@ -387,7 +389,7 @@ public class ModelFactory : MonoBehaviour {
 												string[] matrix = reader.Value.Split (',');
 												float[] matrixValues = new float[matrix.Length];
 												for (int i = 0; i < matrix.Length; i++) {
-													matrixValues [i] = Convert.ToSingle (matrix [i]);
+													matrixValues [i] = Convert.ToSingle (matrix [i], System.Globalization.CultureInfo.InvariantCulture);
 												}
 
 												// fill matrix

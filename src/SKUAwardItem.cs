@@ -27,6 +27,8 @@ public class SKUAwardItem : MonoBehaviour
 
 	private Vector2 _outPos;
 
+	private Material _material;
+
 	private void Start()
 	{
 		_outPos = (Vector2)gameObject.transform.localPosition;
@@ -39,7 +41,10 @@ public class SKUAwardItem : MonoBehaviour
 		Shader shader = Shader.Find("Unlit/Transparent Colored");
 		Texture2D texture = Resources.Load<Texture>("Models/" + item.id + "/ImageLarge/" + item.id) as Texture2D;
 
-		_modelImage.material = new Material(shader);
+		// The material made by the previous Show is released before a new one is made.
+		Destroy(_material);
+		_material = new Material(shader);
+		_modelImage.material = _material;
 
 		_modelImage.material.mainTexture = texture;
 		_modelImage.width = 272;

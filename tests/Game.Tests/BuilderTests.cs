@@ -44,6 +44,44 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALayoutPlacesItsBricksTheSameWhereTheDecimalSeparatorIsAComma()
+		{
+			GameRun.Fresh();
+			LegoModelVO model = new LegoModelVO("layout");
+			model.AddBrick("3001", new GameObject("3001"));
+			model.modelLxfData = new DataWrapper.ModelLxfData();
+			model.modelLxfData.rawLxfmlText = "<LXFML><Bricks><Brick><Part designID=\"3001\" materials=\"21\" refID=\"0\">"
+				+ "<Bone transformation=\"1,0,0,0,1,0,0,0,1,1.5,0.25,-2.5\"/></Part></Brick></Bricks></LXFML>";
+			GameObject parent = new GameObject("layout");
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				Assert.True(ModelFactory.Instance.LoadLxfml(model, parent));
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+			Assert.Equal(new Vector3(-1.5f, 0.25f, -2.5f), parent.GetComponentInChildren<Brick>().transform.position);
+		}
+
+		[Fact]
+		public void AModelsBoundsHoldItsMeshesWhereTheyAre()
+		{
+			GameRun.Fresh();
+			GameObject model = new GameObject("model");
+			model.transform.position = new Vector3(5, 0, 0);
+			Mesh mesh = new Mesh();
+			mesh.bounds = new Bounds(new Vector3(0, 1, 0), new Vector3(2, 2, 2));
+			model.AddComponent<MeshFilter>().sharedMesh = mesh;
+			model.AddComponent<MeshRenderer>();
+			Bounds bounds = ModelFactory.Instance.GetAllBounds(model);
+			Assert.Equal(new Vector3(5, 1, 0), bounds.center);
+			Assert.Equal(new Vector3(2, 2, 2), bounds.size);
+		}
+
+		[Fact]
 		public void ADraggedModuleSnapsInOnlyNearItsPlaceAfterItsDependenciesAndOtherwiseGoesBack()
 		{
 			GameRun run = OpenBuilder(Request(GuiVO.GUI_TYPE.BUILD, "31012_FamilyHouse", "s1"));

@@ -137,6 +137,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OnTheRailTheCameraTurnsToTheLookAtTarget()
+		{
+			Open((data, models) => Build(data, models, "s1", "31012_FamilyHouse"));
+			CameraHolder holder = island.GetComponentInChildren<CameraHolder>();
+			// A rail around the island that looks at its centre, as an island's camera rig has.
+			holder.SetCameraPath(new[] { new Vector3(300, 100, 0), new Vector3(0, 100, 300), new Vector3(-300, 100, 0), new Vector3(0, 100, -300) });
+			holder.SetCameraLookPath(new[] { Vector3.zero, Vector3.zero, Vector3.zero, Vector3.zero });
+			Vector3 target = island.GetBuildSlot("s1").transform.position;
+			holder.LookAt(target);
+			run.Frames(300);
+			Transform camera = holder.mainCamera.transform;
+			Assert.True(Vector3.Angle(camera.forward, target - camera.position) < 1f);
+		}
+
+		[Fact]
+		public void ACameraSavedWhileFlyingBackToTheRailIsRestoredOnTheRail()
+		{
+			Open();
+			Assert.True(run.RunUntil(() => Mode.mode == IslandEnum.MODE.AREA && island.GetComponentInChildren<CameraHolder>().state == CameraHolder.CAMERA_STATE.RESTRICTED));
+			Gui("BackPanel").GetComponent<BackPanel>().OnBackButtonPress();
+			run.Frames(1);
+			// As a build started during the flight saves the camera and the island's next start restores it.
+			island.SetCameraPosition(island.GetCameraPosition());
+			Assert.Equal(CameraHolder.CAMERA_STATE.RAIL, island.GetComponentInChildren<CameraHolder>().state);
+		}
+
+		[Fact]
 		public void TheBuildBubbleOpensTheSlotsBlueprintsAndAPickGoesToTheBuilder()
 		{
 			Open();
@@ -307,8 +334,8 @@ namespace Game.Tests
 			Assert.Equal(-70, camera.roamingPlaneOffset.x, 1);
 		}
 
-		[Fact]
-		public void EveryCloudHasItsOwnParticle()
+		// A started cloud machine with its cloud source.
+		CloudMachine StartClouds()
 		{
 			run = GameRun.Start();
 			GameObject go = new GameObject("Clouds");
@@ -318,9 +345,24 @@ namespace Game.Tests
 			source.AddComponent<MeshRenderer>();
 			clouds.cloudSource = source.AddComponent<Cloud>();
 			run.Frames(2);
+			return clouds;
+		}
+
+		[Fact]
+		public void EveryCloudHasItsOwnParticle()
+		{
+			CloudMachine clouds = StartClouds();
 			ParticleSystem.Particle[] parts = GameRun.Get<ParticleSystem.Particle[]>(clouds, "parts");
 			Assert.Equal(clouds.numClouds * clouds.numSubClouds + 1, parts.Length);
 			Assert.All(parts, p => Assert.True(p.startSize > 0));
+		}
+
+		[Fact]
+		public void TheWindBlowsInARandomHorizontalDirection()
+		{
+			Vector3 wind = GameRun.Get<Vector3>(StartClouds(), "winddir");
+			Assert.Equal(0f, wind.y);
+			Assert.NotEqual(0f, wind.z);
 		}
 	}
 }
