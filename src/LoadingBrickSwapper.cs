@@ -27,7 +27,8 @@ public class LoadingBrickSwapper : MonoBehaviour
 		{
 			GameObject.Destroy(currentBrick);
 			// The material instance made for the old brick goes with it.
-			GameObject.Destroy(brickMaterial);
+			if (brickMaterial != null)
+				GameObject.Destroy(brickMaterial);
 		}
 		
 		// Each enable picks a random brick name from availableBricks; the array must not be empty.

@@ -42,7 +42,8 @@ public class SKUAwardItem : MonoBehaviour
 		Texture2D texture = Resources.Load<Texture>("Models/" + item.id + "/ImageLarge/" + item.id) as Texture2D;
 
 		// The material made by the previous Show is released before a new one is made.
-		Destroy(_material);
+		if (_material != null)
+			Destroy(_material);
 		_material = new Material(shader);
 		_modelImage.material = _material;
 

@@ -53,16 +53,7 @@ namespace Game.Tests
 			model.modelLxfData.rawLxfmlText = "<LXFML><Bricks><Brick><Part designID=\"3001\" materials=\"21\" refID=\"0\">"
 				+ "<Bone transformation=\"1,0,0,0,1,0,0,0,1,1.5,0.25,-2.5\"/></Part></Brick></Bricks></LXFML>";
 			GameObject parent = new GameObject("layout");
-			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
-			try
-			{
-				Assert.True(ModelFactory.Instance.LoadLxfml(model, parent));
-			}
-			finally
-			{
-				System.Globalization.CultureInfo.CurrentCulture = culture;
-			}
+			Assert.True(GameRun.InCulture("de-DE", () => ModelFactory.Instance.LoadLxfml(model, parent)));
 			Assert.Equal(new Vector3(-1.5f, 0.25f, -2.5f), parent.GetComponentInChildren<Brick>().transform.position);
 		}
 

@@ -113,6 +113,21 @@ namespace Game.Tests
 			Get<Button>(UnityEngine.Object.FindObjectOfType<Frontpage>(), "_playButton").onClick.Invoke();
 		}
 
+		// Runs f as on a machine set to the language named.
+		public static T InCulture<T>(string name, Func<T> f)
+		{
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo(name);
+			try
+			{
+				return f();
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+		}
+
 		// A field of an object by name, private ones too.
 		public static T Get<T>(object target, string field)
 		{

@@ -56,6 +56,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnIslandReadsItsCameraStartOffsetWhereTheDecimalSeparatorIsAComma()
+		{
+			IslandData island = GameRun.InCulture("de-DE", () => new IslandData(XElement.Parse("<island id='t' locked='false'><camera start-offset='0.25'/></island>")));
+			Assert.Equal(0.25f, island.cameraStartOffset);
+		}
+
+		[Fact]
 		public void SaveAndLoadKeepTheWorldTheModelsTheBricksAndTheAchievementsOfTheSlot()
 		{
 			home.SetModelBuild("s1", Model("31012_FamilyHouse"));

@@ -13,8 +13,8 @@ namespace model.vo.island
 			// index and target-waypoint are required; a missing attribute throws here.
 			index = int.Parse(data.Attribute("index").Value);
 			targetWaypoint = data.Attribute("target-waypoint").Value;
-			// delay defaults to 0 and uses the current culture's number format.
-			delay = float.Parse(data.AttributeValueOrDefault("delay", "0")); 
+			// delay defaults to 0 and is read with "." as its decimal separator on every machine.
+			delay = float.Parse(data.AttributeValueOrDefault("delay", "0"), System.Globalization.CultureInfo.InvariantCulture); 
 		}
 		
 

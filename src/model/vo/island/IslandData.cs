@@ -40,7 +40,7 @@ namespace model.vo.island {
 			isBought = data.AttributeValueOrDefault("bought", "false").ToLower() == "true";
 			price = int.Parse(data.AttributeValueOrDefault("price", "0"));
 
-			cameraStartOffset = float.Parse(data.Descendants("camera").First().AttributeValueOrDefault("start-offset", "0"));
+			cameraStartOffset = float.Parse(data.Descendants("camera").First().AttributeValueOrDefault("start-offset", "0"), System.Globalization.CultureInfo.InvariantCulture);
 
 			missionData = data.Descendants("mission").Select(m => new MissionData(m)).ToDictionary(d => d.id, d => d);
 			foreach (KeyValuePair<string,MissionData> m in missionData) {

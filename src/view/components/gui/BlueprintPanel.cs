@@ -360,7 +360,6 @@ namespace view.components.gui
 				}
 				else
 				{
-					nextRowMoveAmount = 0.7f;
 					// Throws FormatException if a non-empty sku is not an integer.
 					skuInt = int.Parse(mgd.sku);
 					// Variants come from every model in the game, not just the filtered list, so
@@ -377,9 +376,9 @@ namespace view.components.gui
 	
 					printIndex = nextIndexWithDifferentSku;
 	
-					// The first column stays at the starting x; each later sku column moves right by
+					// The first sku column stays at the starting x; each later one moves right by
 					// the button width, 30 of gap and the previous column's left margin.
-					if (lastSku > -1 || pos.y < 0)
+					if (lastSku > -1)
 					{
 						pos.x += BLUEPRINT_BUTTON_WIDTH + 30 + blueprintButtonMarginalLeft;
 						pos.y = 0;
@@ -559,7 +558,8 @@ namespace view.components.gui
 						}
 					}
 
-					// Variants stack downward; entries with no sku use a 1.1 step instead of 0.7.
+					// Variants stack downward; entries with no sku use a 1.1 step instead of 0.7,
+					// and that value stays for the rest of this call.
 					pos.y = pos.y - (blueprintButtonSprite.height * nextRowMoveAmount);
 				}
 			}
