@@ -105,7 +105,7 @@ public class CameraHolder : MonoBehaviour {
 			navigationLookPath = new[] { Vector3.zero, Vector3.zero };
 		}
 
-		controller = gameObject.AddComponent<CharacterController>() as CharacterController;
+		controller = gameObject.AddComponent<CharacterController>();
 		controller.height = 0;
 		controller.radius = 10;
 	}

@@ -42,7 +42,7 @@ public class CloudMachine : MonoBehaviour {
 		for(var i =0; i<=numClouds*numSubClouds; i++){
 			var c = cloudSource;
 			if(i > 0){
-				var go = (GameObject)GameObject.Instantiate(cloudSource.gameObject);
+				var go = GameObject.Instantiate(cloudSource.gameObject);
 				c = go.GetComponent<Cloud>();
 				clouds.Add(c);
 			}

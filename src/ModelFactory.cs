@@ -108,7 +108,7 @@ public class ModelFactory : MonoBehaviour {
         go.transform.localRotation = modelRessources.prebuildModel.transform.localRotation;
 
         if(modelRessources.prebuildEffect != null) {
-            GameObject effect = GameObject.Instantiate(modelRessources.prebuildEffect) as GameObject;
+            GameObject effect = GameObject.Instantiate(modelRessources.prebuildEffect);
             effect.transform.parent = parent.transform;
             effect.transform.position = Vector3.zero;
             effect.transform.rotation = Quaternion.identity;
@@ -323,9 +323,9 @@ public class ModelFactory : MonoBehaviour {
 													// Only the first entry of a comma list is used, and
 													// its sign is dropped, e.g. "-21,0" gives 21. Values
 													// outside the Int16 range throw.
-													materialId = Mathf.Abs ((int)Convert.ToInt16 (value.Split (',') [0]));
+													materialId = Mathf.Abs (Convert.ToInt16 (value.Split (',') [0]));
 												} else {
-													materialId = Mathf.Abs ((int)Convert.ToInt16 (value));
+													materialId = Mathf.Abs (Convert.ToInt16 (value));
 												}
 												break;
 											case "decoration":
@@ -360,7 +360,7 @@ public class ModelFactory : MonoBehaviour {
                                         parts.Add (part);
 									}
 
-									GameObject newObj = Instantiate (part) as GameObject;
+									GameObject newObj = Instantiate (part);
 									Brick brickHulp = newObj.AddComponent<Brick>();
 									brickHulp.id = refId;
 
@@ -612,7 +612,7 @@ public class ModelFactory : MonoBehaviour {
         // so they draw after opaque geometry. This changes the shared material for every brick
         // that uses it.
         if (mat && mat.shader.name == "LegoCombiTransparentColored") {
-            mat.renderQueue = 3000;
+            mat.renderQueue = Config.TRANSPARENTMATERIAL_RENDERQUEUE;
         }
 
         if (rend != null) {
