@@ -31,7 +31,7 @@ public class SKUAwardItem : MonoBehaviour
 
 	private void Start()
 	{
-		_outPos = (Vector2)gameObject.transform.localPosition;
+		_outPos = gameObject.transform.localPosition;
 		// _inPos keeps this item's X and takes its Y from the centre widget.
 		_inPos = new Vector2(_outPos.x, _centerPosition.transform.localPosition.y);
 	}
@@ -60,8 +60,8 @@ public class SKUAwardItem : MonoBehaviour
 
 	public void Reset()
 	{
-		gameObject.transform.localPosition = (Vector3)_outPos;
-		gameObject.transform.localScale = (Vector3)new Vector2(1, 1);
+		gameObject.transform.localPosition = _outPos;
+		gameObject.transform.localScale = new Vector2(1, 1);
 		GetComponent<UIWidget>().alpha = 1;
 		if (_modelImage.material != null)
 		{
@@ -76,10 +76,10 @@ public class SKUAwardItem : MonoBehaviour
 
 		AudioSource srcPop = SoundManager.instance.PlaySound(SoundNames.FX_NEW_POPUP);
 		// The integer Range gives 1 or 2 only, so the pitch is either normal or one octave up.
-		srcPop.pitch = (float)UnityEngine.Random.Range(1, 3);
+		srcPop.pitch = UnityEngine.Random.Range(1, 3);
 		float inTime = 0.3f;
-		TweenPosition tp1 = TweenPosition.Begin(gameObject, inTime, _inPos);
-		tp1.method = UITweener.Method.EaseOut;
+		TweenPosition tweenIn = TweenPosition.Begin(gameObject, inTime, _inPos);
+		tweenIn.method = UITweener.Method.EaseOut;
 
 		// 0.3 s to slide in, then a 1.5 s hold on screen.
 		yield return new WaitForSeconds(inTime + 1.5f);
@@ -88,18 +88,18 @@ public class SKUAwardItem : MonoBehaviour
 		float animationTime = 0.5f;
 		// The target is given in world space (the last argument is true), unlike _inPos, which is
 		// local.
-		TweenPosition tp2 = TweenPosition.Begin(gameObject, flyTime, _targetPosition.transform.position, true);
-		tp2.method = UITweener.Method.EaseOut;
+		TweenPosition tweenFly = TweenPosition.Begin(gameObject, flyTime, _targetPosition.transform.position, true);
+		tweenFly.method = UITweener.Method.EaseOut;
 
-		TweenScale tp3 = TweenScale.Begin(gameObject, flyTime, new Vector2(0.1f, 0.1f));
-		tp3.method = UITweener.Method.EaseOut;
+		TweenScale tweenScale = TweenScale.Begin(gameObject, flyTime, new Vector2(0.1f, 0.1f));
+		tweenScale.method = UITweener.Method.EaseOut;
 
-		TweenAlpha tp4 = TweenAlpha.Begin(gameObject, animationTime, 0);
-		tp4.method = UITweener.Method.EaseIn;
+		TweenAlpha tweenAlpha = TweenAlpha.Begin(gameObject, animationTime, 0);
+		tweenAlpha.method = UITweener.Method.EaseIn;
 
 		yield return new WaitForSeconds(animationTime);
 		AudioSource srcEnd = SoundManager.instance.PlaySound(SoundNames.FX_BRICK_COLLECT_END);
-		srcEnd.pitch = (float)UnityEngine.Random.Range(1, 3);
+		srcEnd.pitch = UnityEngine.Random.Range(1, 3);
 
 		if (OnAnimationDone != null)
 			OnAnimationDone(this, null);
