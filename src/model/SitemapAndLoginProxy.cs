@@ -31,11 +31,11 @@ namespace model
 
                 private void HandleInitialLoadComplete()
                 {
-                        NavigationProxy navigationProxy = Facade.RetrieveProxy<NavigationProxy>("NavigationProxy") as NavigationProxy;
+                        NavigationProxy navigationProxy = Facade.RetrieveProxy<NavigationProxy>("NavigationProxy");
                         navigationProxy.SetNavigationData(mainSiteMap);
 
-                        LegoModelProxy legoModelProxy = Facade.RetrieveProxy<LegoModelProxy>("LegoModelProxy") as LegoModelProxy;
-                        SKUDynamicMissionsProxy skuDynamicMissionsProxy = Facade.RetrieveProxy<SKUDynamicMissionsProxy>("SKUDynamicMissionsProxy") as SKUDynamicMissionsProxy;
+                        LegoModelProxy legoModelProxy = Facade.RetrieveProxy<LegoModelProxy>("LegoModelProxy");
+                        SKUDynamicMissionsProxy skuDynamicMissionsProxy = Facade.RetrieveProxy<SKUDynamicMissionsProxy>("SKUDynamicMissionsProxy");
 
                         IEnumerable<XElement> models = mainSiteMap.Descendants("models");
                         // Descendants never returns null, so the error branch never runs. If no
@@ -64,11 +64,11 @@ namespace model
                         XElement skuMissions = mainSiteMap.Descendants("sku-missions").First();
                         skuDynamicMissionsProxy.Create(skuMissions);
 
-                        EconomyProxy economy = Facade.RetrieveProxy<EconomyProxy>() as EconomyProxy;
+                        EconomyProxy economy = Facade.RetrieveProxy<EconomyProxy>();
                         // Bricks are reset to zero here. A later Load then sets the saved amount.
                         economy.SetBricks(0);
 
-                        WorldProxy worldProxy = Facade.RetrieveProxy<WorldProxy>("WorldProxy") as WorldProxy;
+                        WorldProxy worldProxy = Facade.RetrieveProxy<WorldProxy>("WorldProxy");
                         worldProxy.SetWorldData(mainSiteMap.Descendants("world").First());
                 }
 

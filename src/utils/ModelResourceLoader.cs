@@ -123,7 +123,7 @@ namespace utils
 			if(rqt.asset != null)
 			{
 				// The copy is parked far below the scene so it stays out of view while cached.
-				originalModel = Instantiate(rqt.asset as GameObject) as GameObject;
+				originalModel = Instantiate(rqt.asset as GameObject);
 				originalModel.transform.position = new Vector3(0, -1000, 0);
 				originalModel.transform.parent = ModelResources.Instance.gameObject.transform;
 			}
@@ -141,7 +141,7 @@ namespace utils
 			++totalFilesLoaded;
 			if(rqt.asset != null)
 			{
-				var effect = Instantiate(rqt.asset as GameObject) as GameObject;
+				var effect = Instantiate(rqt.asset as GameObject);
 				effect.transform.position = new Vector3(0, -1000, 0);
 				effect.transform.parent = ModelResources.Instance.gameObject.transform;
 				ModelResources.Instance.AddPreBuildEffect(modelId, effect);

@@ -104,7 +104,7 @@ namespace Cape.LegoSdk.Core
 			LEGOSDK.Policies.Show(delegate
 			{
 				Debug.LogError("[CapeLegoSdk] Cookie policy popup closed");
-			}, new LEGO.CoreSDK.Legal.PolicyType?(LEGO.CoreSDK.Legal.PolicyType.Cookie));
+			}, LEGO.CoreSDK.Legal.PolicyType.Cookie);
 		}
 
 		public void ShowPrivacyPolicy()
@@ -112,7 +112,7 @@ namespace Cape.LegoSdk.Core
 			LEGOSDK.Policies.Show(delegate
 			{
 				Debug.Log("[CapeLegoSdk] Privacy policy popup closed");
-			}, new LEGO.CoreSDK.Legal.PolicyType?(LEGO.CoreSDK.Legal.PolicyType.Privacy));
+			}, LEGO.CoreSDK.Legal.PolicyType.Privacy);
 		}
 
 		public void ShowTermsPolicy()
@@ -120,7 +120,7 @@ namespace Cape.LegoSdk.Core
 			LEGOSDK.Policies.Show(delegate
 			{
 				Debug.Log("[CapeLegoSdk] Terms of service popup closed");
-			}, new LEGO.CoreSDK.Legal.PolicyType?(LEGO.CoreSDK.Legal.PolicyType.Terms));
+			}, LEGO.CoreSDK.Legal.PolicyType.Terms);
 		}
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace Cape.LegoSdk.Core.View
 	{
 		public LegoSdkPolicyViewProxy()
 		{
-			this.Implementation = (IPolicyView)(object)new T();
+			this.Implementation = (IPolicyView)new T();
 		}
 
 		public IPolicyView Implementation { private get; set; }
