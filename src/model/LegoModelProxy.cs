@@ -105,8 +105,8 @@ namespace model {
             // A new DynamicMissionData replaces any earlier one; GetMicrobuildMission throws until
             // this has run once.
             dynamicMissions = new DynamicMissionData();
-            var models = settings.Descendants(@"mission").ToArray();
-            foreach (var element in models) {
+            var missions = settings.Descendants(@"mission").ToArray();
+            foreach (var element in missions) {
                 string id = element.Attribute(@"id").Value;
                 var missionMicrobuilds = CommaSeparator.AsStringArray(element.AttributeValueOrDefault(@"microbuilds")).ToList();
                 dynamicMissions.AddMicrobuildMissions(id, missionMicrobuilds);
@@ -273,12 +273,10 @@ namespace model {
 			// AddMaterial twice, with the Devshaders one last.
 			materials.AddRange(Resources.LoadAll("Shaders/Devshaders", typeof(Material)).ToList());
 			var length = materials.Count;
-			var mats = new Material[length];
 			for (var i = 0; i < length; i++) {
 				// The loads are filtered to Material, so the cast always succeeds.
 				var mat = materials[i] as Material;
-				var name = mat.name;
-				modelRessources.AddMaterial(name, mat);
+				modelRessources.AddMaterial(mat.name, mat);
 			}
 		}
 	}

@@ -333,17 +333,17 @@ namespace model {
 
 		public XElement GetNodeById(string id) {
 			// The query is deferred, so each Count() and First() walks the tree again.
-			System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> readBook = from elements in nav.Root.Descendants("scene") where (string)elements.Attribute("id") == id select elements;
+			IEnumerable<XElement> sceneNodes = from elements in nav.Root.Descendants("scene") where (string)elements.Attribute("id") == id select elements;
 
-			if (readBook.Count() == 0) {
+			if (sceneNodes.Count() == 0) {
 				Debug.LogError("NavigationProxy >> No element found in tree with id: " + id);
 				SendNotification("alert", new AlertVO("NavigationProxy >> No element found in tree with id: " + id));
 				return null;
-			} else if (readBook.Count() > 1) {
+			} else if (sceneNodes.Count() > 1) {
 				Debug.LogWarning("NavigationProxy >> Multiple elements found in tree with id: " + id + ", returning the first occurance");
 			}
 
-			return readBook.First();
+			return sceneNodes.First();
 		}
 	}
 }

@@ -120,8 +120,8 @@ namespace model
                         {
                                 // A text replace across the whole document renames every "BiPlane"
                                 // to "Biplane", in ids and anywhere else the text appears.
-                                XDocument savegame1 = XDocument.Parse(savegame.ToString().Replace("BiPlane", "Biplane"));
-                                XElement root = savegame1.Root;
+                                XDocument renamedSavegame = XDocument.Parse(savegame.ToString().Replace("BiPlane", "Biplane"));
+                                XElement root = renamedSavegame.Root;
                                 XElement playerElement = root.Element("player");
                                 string modelsIdsString = playerElement.AttributeValueOrDefault("unlocked-models");
                                 // When the attribute is empty, the player's current unlocked list
@@ -280,8 +280,7 @@ namespace model
 
                 private SavegameSlot GetSlot()
                 {
-                        SavegameSlot savegameSlot = Facade.RetrieveProxy<SavegameSlotsProxy>().CurrentSlot;
-                        return savegameSlot;
+                        return Facade.RetrieveProxy<SavegameSlotsProxy>().CurrentSlot;
                 }
         }
 }

@@ -238,7 +238,7 @@ namespace model
 
 			// When doAdd is true, the ratio and coin-flip gates are skipped, but
 			// AddNewDynamicMission can still add nothing.
-			if (doAdd || (ratio < 0.3f && rng < 0.5f)) {
+			if (doAdd || (ratio < Config.MAX_DYNAMIC_MISSIONS_PR_BUILDSLOT && rng < Config.NEW_DYNAMIC_MISSION_CHANGE)) {
 				AddNewDynamicMission(dynamicMissions);
 			}
 		}
@@ -376,13 +376,13 @@ namespace model
 		}
 		
 		private bool AddNewClearMission() {
-			var weak = Facade.RetrieveProxy<PlayerProxy>().GetUnlockedModelIds().Intersect(ObstacleEnum.MODEL_REQUIRED);
+			var unlockedClearers = Facade.RetrieveProxy<PlayerProxy>().GetUnlockedModelIds().Intersect(ObstacleEnum.MODEL_REQUIRED);
 			
-			if (weak.Count() == 0) {
+			if (unlockedClearers.Count() == 0) {
 				return false;
 			}
 			
-			string modelId = weak.ElementAt(UnityEngine.Random.Range(0, weak.Count()));
+			string modelId = unlockedClearers.ElementAt(UnityEngine.Random.Range(0, unlockedClearers.Count()));
 			
 			return currentIsland.AddNewClearActivity(ObstacleEnum.GetObstacleCanClear(modelId), modelId, GetRandomMicrobuildId());
 		}
@@ -422,18 +422,18 @@ namespace model
 			PlayerProxy pp = Facade.RetrieveProxy<PlayerProxy>();
 
 			// This holds SKUs from the dynamic-mission list that the player does not own yet.
-			List<string> banAwardedSKUs = new List<string>();
+			List<string> unownedSKUs = new List<string>();
 			List<SKUDynamicMission> skuMissionList = dmProxy.GetEntries();
 			foreach (SKUDynamicMission skuMissions in skuMissionList) {
 				if (!pp.HasSKU(skuMissions.SKUId)) {
-					banAwardedSKUs.Add(skuMissions.SKUId);	
+					unownedSKUs.Add(skuMissions.SKUId);	
 				}
 			}
-			if (banAwardedSKUs.Count() == 0) {
+			if (unownedSKUs.Count() == 0) {
 				return false;
 			}
 
-			string skuId =  banAwardedSKUs.OrderBy( x=> Guid.NewGuid()).Take(1).Single();
+			string skuId =  unownedSKUs.OrderBy( x=> Guid.NewGuid()).Take(1).Single();
 
 
 			return currentIsland.AddNewRebuildSKUMission(data.id, skuId);

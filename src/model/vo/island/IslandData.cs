@@ -364,16 +364,16 @@ namespace model.vo.island {
 					break;
 				case RewardEnum.REWARDTYPE.SLOT:
 					reward.hasBeenAwarded = true;
-					foreach(string slotId2 in reward.slotId){
+					foreach(string listedSlotId in reward.slotId){
 						if( reward.activate ){
 							// When deactivating a slot, ids containing ":" are not filtered. Every
 							// listed id is looked up directly and has its model cleared.
-							if( !slotId2.Contains(":") ){	// ignore if this is an exclusive build and not a direct id.
-								GetBuildSlotData( slotId2 ).isLocked = false;
+							if( !listedSlotId.Contains(":") ){	// ignore if this is an exclusive build and not a direct id.
+								GetBuildSlotData( listedSlotId ).isLocked = false;
 							}
 						} else {
-							GetBuildSlotData( slotId2 ).isLocked = true;
-							GetBuildSlotData( slotId2 ).modelGameData = null;
+							GetBuildSlotData( listedSlotId ).isLocked = true;
+							GetBuildSlotData( listedSlotId ).modelGameData = null;
 						}
 					}
 					break;
@@ -769,7 +769,7 @@ namespace model.vo.island {
 				foreach( KeyValuePair<string,BuildslotData> buildslotdata in buildslotData ) {
 					float dist = Vector3.Distance(buildslotdata.Value.position,data.position);
 					if( buildslotdata.Value.isBuildOn ) {
-						if( dist < 40f || buildslotdata.Value.modelGameData.category == ModelEnum.CATEGORY.CREATURE ) {
+						if( dist < Config.MICROBUILDSLOT_CONNECTION_DISTANCE || buildslotdata.Value.modelGameData.category == ModelEnum.CATEGORY.CREATURE ) {
 							data.connectedBuildSlotIds.Add( buildslotdata.Value.id );
 						}
 					}
