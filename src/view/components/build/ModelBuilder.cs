@@ -87,13 +87,13 @@ namespace view.components.build
 			// Both planes use render queue -1, which makes them fall back to their shader's own
 			// queue.
 			planeMat.renderQueue = -1;
-			planeMat.SetTexture(0, (Texture)this.rtShapes);
+			planeMat.SetTexture(0, this.rtShapes);
 
 			// .material makes an instance, which is then stored as the shared material so the two
 			// planes do not share a texture slot.
 			Material planeMat2 = this.renderTargetPlaneTargetObj.GetComponent<MeshRenderer>().material;
 			planeMat2.renderQueue = -1;
-			planeMat2.SetTexture(0, (Texture)this.rtSelectedShape);
+			planeMat2.SetTexture(0, this.rtSelectedShape);
 			this.renderTargetPlaneTargetObj.GetComponent<MeshRenderer>().sharedMaterial = planeMat2;
 		}
 
@@ -540,17 +540,17 @@ namespace view.components.build
 				
 				Vector3 dirToTest = (testPos - cam.transform.position).normalized * depth;
 				
-				float cam5Pdot = Vector3.Dot(cam.transform.forward, dirToTest.normalized);
+				float groupCosine = Vector3.Dot(cam.transform.forward, dirToTest.normalized);
 
 				// A smaller absolute cosine means a larger angle from the view direction; minGroup
 				// ends up as the most off-axis group.
-				if (Mathf.Abs(cam5Pdot) < minProj)
+				if (Mathf.Abs(groupCosine) < minProj)
 				{
-					minProj = Mathf.Abs(cam5Pdot);
+					minProj = Mathf.Abs(groupCosine);
 					minGroup = group;
 				}
 
-				if (Mathf.Abs(cam5Pdot) < Mathf.Abs(maxRightSideCosine))
+				if (Mathf.Abs(groupCosine) < Mathf.Abs(maxRightSideCosine))
 				{
 					this.DrawBounds(bounds, group.transform, Color.red);
 				}
@@ -608,34 +608,33 @@ namespace view.components.build
 
 		private void DrawBounds(Bounds bounds, Transform t, Color col)
 		{
-			Color c = col;
 			float time = 5;
-			Vector3 d = bounds.center;
+			Vector3 center = bounds.center;
 			
-			Vector3 v3 = bounds.extents;
-			Vector3 v4 = new Vector3(d.x - v3.x, d.y + v3.y, d.z - v3.z);
-			Vector3 v11 = new Vector3(d.x + v3.x, d.y + v3.y, d.z - v3.z);
-			Vector3 v22 = new Vector3(d.x - v3.x, d.y - v3.y, d.z - v3.z);
-			Vector3 v33 = new Vector3(d.x + v3.x, d.y - v3.y, d.z - v3.z);
-			Vector3 v44 = new Vector3(d.x - v3.x, d.y + v3.y, d.z + v3.z);
-			Vector3 v55 = new Vector3(d.x + v3.x, d.y + v3.y, d.z + v3.z);
-			Vector3 v65 = new Vector3(d.x - v3.x, d.y - v3.y, d.z + v3.z);
-			Vector3 v75 = new Vector3(d.x + v3.x, d.y - v3.y, d.z + v3.z);
+			Vector3 extents = bounds.extents;
+			Vector3 frontTopLeft = new Vector3(center.x - extents.x, center.y + extents.y, center.z - extents.z);
+			Vector3 frontTopRight = new Vector3(center.x + extents.x, center.y + extents.y, center.z - extents.z);
+			Vector3 frontBottomLeft = new Vector3(center.x - extents.x, center.y - extents.y, center.z - extents.z);
+			Vector3 frontBottomRight = new Vector3(center.x + extents.x, center.y - extents.y, center.z - extents.z);
+			Vector3 backTopLeft = new Vector3(center.x - extents.x, center.y + extents.y, center.z + extents.z);
+			Vector3 backTopRight = new Vector3(center.x + extents.x, center.y + extents.y, center.z + extents.z);
+			Vector3 backBottomLeft = new Vector3(center.x - extents.x, center.y - extents.y, center.z + extents.z);
+			Vector3 backBottomRight = new Vector3(center.x + extents.x, center.y - extents.y, center.z + extents.z);
 
-			Debug.DrawLine(v4, v11, c, time);
-			Debug.DrawLine(v11, v33, c, time);
-			Debug.DrawLine(v33, v22, c, time);
-			Debug.DrawLine(v22, v4, c, time);
+			Debug.DrawLine(frontTopLeft, frontTopRight, col, time);
+			Debug.DrawLine(frontTopRight, frontBottomRight, col, time);
+			Debug.DrawLine(frontBottomRight, frontBottomLeft, col, time);
+			Debug.DrawLine(frontBottomLeft, frontTopLeft, col, time);
 			
-			Debug.DrawLine(v44, v55, c, time);
-			Debug.DrawLine(v55, v75, c, time);
-			Debug.DrawLine(v75, v65, c, time);
-			Debug.DrawLine(v65, v44, c, time);
+			Debug.DrawLine(backTopLeft, backTopRight, col, time);
+			Debug.DrawLine(backTopRight, backBottomRight, col, time);
+			Debug.DrawLine(backBottomRight, backBottomLeft, col, time);
+			Debug.DrawLine(backBottomLeft, backTopLeft, col, time);
 			
-			Debug.DrawLine(v4, v44, c, time);
-			Debug.DrawLine(v11, v55, c, time);
-			Debug.DrawLine(v33, v75, c, time);
-			Debug.DrawLine(v22, v65, c, time);
+			Debug.DrawLine(frontTopLeft, backTopLeft, col, time);
+			Debug.DrawLine(frontTopRight, backTopRight, col, time);
+			Debug.DrawLine(frontBottomRight, backBottomRight, col, time);
+			Debug.DrawLine(frontBottomLeft, backBottomLeft, col, time);
 		}
 
 		private IEnumerator ShakeModelAndMoveBack(BrickGroup dragGroup)
@@ -753,8 +752,7 @@ namespace view.components.build
 			this.cameraHolder.SetRailPos(0.25f); // Far end of rail.
 
 			// Move along the rail in opposite direction during pan to model.
-			float value = 50.0f;
-			this.cameraHolder.MoveAlongRail( -value);
+			this.cameraHolder.MoveAlongRail( -50.0f);
 				
 
             mainModel = ModelFactory.Instance.BuildModel(model, ModelFactory.LOD_LEVEL.FULL);
@@ -767,13 +765,12 @@ namespace view.components.build
 			BrickGroup[] brickGroups = this.mainModel.GetComponentsInChildren<BrickGroup>();
 			// Groups are bucketed by the hash of their id, so every group in a bucket shares one
 			// similarGroupIds list instance; later removals affect the whole bucket.
-			var godGroup = from b in brickGroups group b by b.id.GetHashCode();
+			var groupsByIdHash = from b in brickGroups group b by b.id.GetHashCode();
 
 			// Attach groups together so that they know about each other.
-			foreach( var item in godGroup )
+			foreach( var item in groupsByIdHash )
 			{
-				var group = item;
-				List<string> similarIds = (from b in @group select b.id).ToList();
+				List<string> similarIds = (from b in item select b.id).ToList();
 				foreach( BrickGroup b in item )
 				{
 					b.similarGroupIds = similarIds;
@@ -871,7 +868,7 @@ namespace view.components.build
 			}
 			
 			hits.Sort( (RaycastHit p1, RaycastHit p2) => {
-				return Vector2.Distance(screenPos, (Vector2)Camera.main.WorldToScreenPoint(p1.point)).CompareTo(Vector2.Distance(screenPos, (Vector2)Camera.main.WorldToScreenPoint(p2.point)));
+				return Vector2.Distance(screenPos, Camera.main.WorldToScreenPoint(p1.point)).CompareTo(Vector2.Distance(screenPos, Camera.main.WorldToScreenPoint(p2.point)));
 			} );
 			return hits;
 		}
@@ -917,7 +914,7 @@ namespace view.components.build
 			int layerGhost = LayerMask.NameToLayer("Ghostmodel");
 
             // Create a copy of the model.
-            this.shadow = Instantiate (original) as GameObject;
+            this.shadow = Instantiate (original);
             
             // Set the given layer for all the transforms.
             Transform[] transforms = this.shadow.GetComponentsInChildren<Transform>();
