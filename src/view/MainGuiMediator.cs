@@ -94,8 +94,8 @@ namespace view
 
 			// The first BuildModePanel, found even if inactive, is used; the continue button stays
 			// hidden until every module is placed.
-			var panels2 = GetGameObject().GetComponentsInChildren<BuildModePanel>(true);
-			buildModePanel = panels2[0];
+			var buildModePanels = GetGameObject().GetComponentsInChildren<BuildModePanel>(true);
+			buildModePanel = buildModePanels[0];
 			buildModePanel.OnContinueFromBuildMode += HandleOnContinueButtonPress;
 			buildModePanel.ShowContinueButton(false);
 			buildModePanel.gameObject.SetActive(false);
@@ -212,10 +212,10 @@ namespace view
 				break;
 
 			case "buildModeEvent":
-				model.vo.BuildModeVO buildModeP = note.Body as model.vo.BuildModeVO;
+				model.vo.BuildModeVO buildModeVO = note.Body as model.vo.BuildModeVO;
 				// Continue is offered only when the placed count equals the total, for example 5
 				// of 5; at 4 of 5 it stays hidden.
-				buildModePanel.ShowContinueButton(buildModeP.modulesPlacedCorrect == buildModeP.modulesTotal);
+				buildModePanel.ShowContinueButton(buildModeVO.modulesPlacedCorrect == buildModeVO.modulesTotal);
 				break;
 
 			// All island panels are closed before the switch so nothing from the old scene shows
@@ -353,7 +353,7 @@ namespace view
 
 			case "economy_changed":
 				model.vo.EconomyVO eVO = note.Body as model.vo.EconomyVO;
-				infoPanel.SetBrickAmount((int)eVO.brickAmountNow);
+				infoPanel.SetBrickAmount(eVO.brickAmountNow);
 				break;
 
 			// An empty slot chosen on the island opens the blueprint panel for it.
@@ -560,7 +560,7 @@ namespace view
 			islandPanel.HideBuyIslandPanel ();
 			blueprintPanel.modelsSelectable = true;
 			blueprintPanel.SetModelVOs(legomodelProxy.GetAllLegoModelVOs());
-			blueprintPanel.SetBlueprints(GetPlayerMicroBuildData(), economyProxy.currentBricks, true, (List<model.vo.legomodel.ModelGameData>)null);
+			blueprintPanel.SetBlueprints(GetPlayerMicroBuildData(), economyProxy.currentBricks, true, null);
 			backdrop.gameObject.SetActive(true);
 		}
 
@@ -855,8 +855,8 @@ namespace view
 			Facade.RetrieveProxy<model.TrackingProxy>().TrackEvent("Island Bought " + islandId, false);
 
 			worldProxy.getIsland (islandId).isBought = true;
-			model.vo.island.ExitData bye = worldProxy.getIsland(islandId).GetAllExitData().Where(e => e.islandId == islandId).FirstOrDefault();
-			if (bye != null) { bye.isBought = true; }
+			model.vo.island.ExitData exitToIsland = worldProxy.getIsland(islandId).GetAllExitData().Where(e => e.islandId == islandId).FirstOrDefault();
+			if (exitToIsland != null) { exitToIsland.isBought = true; }
 			UpdateExitBoughtData(islandId);
 
 			islandPanel.UpdateExitData (worldProxy.currentIsland.GetAllExitData ());
@@ -875,10 +875,10 @@ namespace view
 				var currentSceneId = islandFrom.id;
 				foreach (model.vo.island.IslandData islandTo in islands)
 				{
-					var litmusText = islandTo.GetAllExitData ().Where (e => e.islandId == islandId).ToList ();
-					if (litmusText.Count () > 0)
+					var exitsToIsland = islandTo.GetAllExitData ().Where (e => e.islandId == islandId).ToList ();
+					if (exitsToIsland.Count () > 0)
 					{
-						litmusText.First ().isBought = true;
+						exitsToIsland.First ().isBought = true;
 					}
 				}
 			}
@@ -1068,8 +1068,7 @@ namespace view
 
 		public bool IsLoaderPanelShown()
 		{
-			bool retVal = this.loaderPanel.isActiveAndEnabled;
-			return retVal;
+			return this.loaderPanel.isActiveAndEnabled;
 		}
 
 		void HandleOnNavigateBack()
@@ -1139,9 +1138,7 @@ namespace view
 
 		List<model.vo.island.MissionData> GetCurrentMissions ()
 		{
-			List<model.vo.island.MissionData> missions = worldProxy.GetCurrentIslandMissions();
-
-			return missions;
+			return worldProxy.GetCurrentIslandMissions();
 		}
 
 		bool attentionBubbleClicked = false;

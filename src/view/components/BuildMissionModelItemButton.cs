@@ -64,7 +64,7 @@ namespace view.components
         {
             _modelImage.color = new Color(_modelImage.color.r, _modelImage.color.g, _modelImage.color.b, 1f);
             _modelData = item;
-            var mat = Shader.Find("Unlit/Transparent Colored");
+            var shader = Shader.Find("Unlit/Transparent Colored");
             // The texture path repeats the model id twice, e.g. id "abc" loads
             // "Models/abc/ImageLarge/abc".
             var tex2d = Resources.Load<Texture>("Models/" + _modelData.id + "/ImageLarge/" + _modelData.id) as Texture2D;
@@ -74,7 +74,7 @@ namespace view.components
             {
                 Destroy(_material);
             }
-            _material = new Material(mat);
+            _material = new Material(shader);
             _modelImage.material = _material;
 
             if (markAsDisabled)

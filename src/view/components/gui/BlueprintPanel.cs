@@ -293,8 +293,7 @@ namespace view.components.gui
 
 		private List<ModelGameData> GetAllModelDataOfSku (int sku)
 		{
-			List<ModelGameData> models = allModelsInGame.Where(n => n.sku == sku.ToString()).OrderBy(n => n.price).ToList();
-			return models;
+			return allModelsInGame.Where(n => n.sku == sku.ToString()).OrderBy(n => n.price).ToList();
 		}
 		
 
@@ -489,7 +488,7 @@ namespace view.components.gui
 
 						if (bg.name == "BlueprintBg")
 						{
-							bg.color = new Color(77f / 255f, 186f / 255f, 216f / 255f);
+							bg.color = modelColorBase;
 						}
 					}
 					

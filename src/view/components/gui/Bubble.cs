@@ -41,7 +41,7 @@ namespace view.components.gui
         {
             // Viewport coordinates run 0..1, so they are scaled by the widget size and shifted to
             // a centred origin. With a 1000-wide widget, x = 0.75 gives 250.
-            Vector2 scrPoint = (Vector2)Camera.main.WorldToViewportPoint(worldPos);
+            Vector2 scrPoint = Camera.main.WorldToViewportPoint(worldPos);
 
             return new Vector2(mainWidget.width * scrPoint.x - mainWidget.width / 2, mainWidget.height * scrPoint.y - mainWidget.height / 2);
         }

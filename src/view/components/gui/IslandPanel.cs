@@ -443,7 +443,7 @@ namespace view.components.gui
 
 			// True while any completed mission still has a decoration reward that has not been
 			// awarded. Blueprint and island rewards below are held back until then.
-			bool missionsCompleted = missions.Count(m => m.isCompleted && m.rewards.Count(r => r.type == RewardEnum.REWARDTYPE.DECORATION && !r.hasBeenAwarded) > 0) > 0;
+			bool hasUnawardedDecorations = missions.Count(m => m.isCompleted && m.rewards.Count(r => r.type == RewardEnum.REWARDTYPE.DECORATION && !r.hasBeenAwarded) > 0) > 0;
 
 			int numBubblePosUpdates = 0;
 
@@ -462,7 +462,7 @@ namespace view.components.gui
 						
 						// Only one blueprint window is shown at a time, and never while the buy
 						// panel is open.
-						if(!reward.hasBeenAwarded && !missionsCompleted && !isShowingmicroBuildAward && !buyIslandPanel.gameObject.activeSelf)
+						if(!reward.hasBeenAwarded && !hasUnawardedDecorations && !isShowingmicroBuildAward && !buyIslandPanel.gameObject.activeSelf)
 						{
 							if(reward.type == RewardEnum.REWARDTYPE.BLUEPRINT)
 							{
@@ -711,7 +711,7 @@ namespace view.components.gui
 						// UpdateMissions.
 						MissionData mission = slotMissions[slot.id][0];
 						Creature creature = slot.model.GetComponentInChildren<Creature>();
-						bool add = creature == null ? false : creature.State == Creature.CreatureState.SMASHING;
+						bool isSmashing = creature == null ? false : creature.State == Creature.CreatureState.SMASHING;
 	
 						if(mission.isActive && !mission.isCompleted)
 						{
@@ -754,7 +754,7 @@ namespace view.components.gui
 								
 								// Hidden while the creature is smashing, or while an accept-clear
 								// bubble is up for this slot.
-								bool show = !add && !bubbles.ContainsKey("ac_" + slot.id);
+								bool show = !isSmashing && !bubbles.ContainsKey("ac_" + slot.id);
 								if( show != bubbles[slot.id].gameObject.activeSelf )
 									bubbles[slot.id].gameObject.SetActive(show);
 							}
@@ -783,9 +783,9 @@ namespace view.components.gui
 			}
 			
 			
-			foreach(IslandExit creature in exits)
+			foreach(IslandExit exit in exits)
 			{
-				ExitData data = GetExitData(creature.id);
+				ExitData data = GetExitData(exit.id);
 
 				if(data == null)
 					continue;
@@ -809,7 +809,7 @@ namespace view.components.gui
 						ebutton.ShowBought(false, true);
 						
 						Bubble bubble = go.AddComponent<Bubble>();
-						bubble.targetGameObject = creature.gameObject;
+						bubble.targetGameObject = exit.gameObject;
 						bubble.bubbleOffset = new Vector3(0,2,0);
 			
 						bubbles.Add(data.id, bubble);

@@ -72,7 +72,7 @@ namespace view.components.gui
 			GameObject toUse = isIsland ? (isFlying ? planeDummy : boatDummy) : defaultDummy;
 			if (prefab != null)
 			{
-				current = GameObject.Instantiate(prefab) as GameObject;
+				current = GameObject.Instantiate(prefab);
 			}
 			else
 			{

@@ -33,7 +33,7 @@ namespace view.components.preloader
             }
             else
             {
-                rotater = Quaternion.AngleAxis(Time.deltaTime * (float)adjustForce, Vector3.up);
+                rotater = Quaternion.AngleAxis(Time.deltaTime * adjustForce, Vector3.up);
                 transform.localRotation = transform.localRotation * rotater;
             }
         }
