@@ -18,7 +18,7 @@ namespace view.components.island {
 		[HideInInspector] public GameObject baseplate;
 		[HideInInspector] public GameObject minifig;
 
-		[HideInInspector] public bool isActive { get; set; }
+		[HideInInspector] public bool isLocked { get; set; }
 		[HideInInspector] public bool isBuildOn { get; set; }
 		[HideInInspector] public IslandArea islandArea { get; set; }
 

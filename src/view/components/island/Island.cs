@@ -288,7 +288,7 @@ namespace view.components.island
 				}
 			}
 
-			microBuildSlot.isActive = false;
+			microBuildSlot.isLocked = false;
 		}
 
 		void UpdateBuildslots()
@@ -299,9 +299,8 @@ namespace view.components.island
 				if (data == null)
 					continue;
 
-				// isActive mirrors the locked state here, while decorations and exits set it to
-				// the inverse. The else branch below hides the slot while it is locked.
-				buildSlots[i].isActive = data.isLocked;
+				// The else branch below hides the slot while it is locked.
+				buildSlots[i].isLocked = data.isLocked;
 				buildSlots[i].isBuildOn = data.isBuildOn;
 
 				if (buildSlots[i].isBuildOn)
@@ -476,11 +475,11 @@ namespace view.components.island
 				}
 				else
 				{
-					if (!buildSlots[i].isActive && !buildSlots[i].gameObject.activeSelf)
+					if (!buildSlots[i].isLocked && !buildSlots[i].gameObject.activeSelf)
 					{
 						SoundManager.instance.PlaySound(SoundNames.FX_SLOT_APPEAR);
 					}
-					buildSlots[i].gameObject.SetActive(!buildSlots[i].isActive);
+					buildSlots[i].gameObject.SetActive(!buildSlots[i].isLocked);
 				}
 
 				// Water slots never get a random empty lot.
@@ -527,7 +526,7 @@ namespace view.components.island
 						else
 						{
 							bool found = false;
-							IEnumerable<BuildSlot> slots = from b in buildSlots where !b.isActive && b.isBuildOn select b;
+							IEnumerable<BuildSlot> slots = from b in buildSlots where !b.isLocked && b.isBuildOn select b;
 							if (slots.Count() > 0)
 							{
 								IslandArea area = GetArea(slots.RandomElement().areaId);
