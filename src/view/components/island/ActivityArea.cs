@@ -140,8 +140,8 @@ namespace view.components.island {
 				++insideIndex;
 				bool insideSlot = false;
 
-				for (int i = buildSlotColliders.Count, max=0; max < i; max++) {
-					if (buildSlotColliders[max].bounds.Contains(randPos)) {
+				for (int max = buildSlotColliders.Count, i=0; i < max; i++) {
+					if (buildSlotColliders[i].bounds.Contains(randPos)) {
 						insideSlot = true;
 					}
 				}

@@ -90,8 +90,8 @@ namespace view.components.island {
 				// Steps of 0.25 toward the target on x and z separately, so the object can slide
 				// along a blocked edge.
 				const float scale_factor = 0.25f;
-				float zp = (p.x > transform.position.x) ? scale_factor : -scale_factor;
-				float zpz = (p.z > transform.position.z) ? scale_factor : -scale_factor;
+				float xStep = (p.x > transform.position.x) ? scale_factor : -scale_factor;
+				float zStep = (p.z > transform.position.z) ? scale_factor : -scale_factor;
 
 				// make sure we need to move...
 				if ((transform.position - p).magnitude < 2) {
@@ -113,7 +113,7 @@ namespace view.components.island {
 
 					if (Mathf.Abs(moved.x - p.x) > 1) {
 						movVec = moved;
-						moved += new Vector3(zp, 0, 0);
+						moved += new Vector3(xStep, 0, 0);
 
 						if (HistTestPos(moved)) {
 							moved = movVec;
@@ -122,7 +122,7 @@ namespace view.components.island {
 
 					if (Mathf.Abs(moved.z - p.z) > 1) {
 						movVec = moved;
-						moved += new Vector3(0, 0, zpz);
+						moved += new Vector3(0, 0, zStep);
 
 						if (HistTestPos(moved)) {
 							moved = movVec;
@@ -191,7 +191,7 @@ namespace view.components.island {
 					insideNoBuildArea = true;
 				}
 			}
-			return CheckPosition(); ;
+			return CheckPosition();
 		}
 
 		private bool insideAvoidable() {

@@ -1115,7 +1115,7 @@ namespace view.components.island
 					}
 
 					Ray clickRay = Camera.main.ScreenPointToRay(input.posititon);
-					RaycastHit[] hits1 = Physics.RaycastAll(clickRay);
+					RaycastHit[] clickHits = Physics.RaycastAll(clickRay);
 
 					// switch to areamode
 					if (cameraHolder.state == CameraHolder.CAMERA_STATE.RAIL)
@@ -1123,9 +1123,9 @@ namespace view.components.island
 						IslandArea closestArea = null;
 						float dist = float.MaxValue;
 						RaycastHit closestHit = new RaycastHit();
-						for (int i = 0; i < hits1.Length; i++)
+						for (int i = 0; i < clickHits.Length; i++)
 						{
-							RaycastHit rh = hits1[i];
+							RaycastHit rh = clickHits[i];
 							IslandArea area = rh.collider.gameObject.GetComponent<IslandArea>();
 							if (area != null)
 							{
@@ -1153,9 +1153,9 @@ namespace view.components.island
 					else if (cameraHolder.state == CameraHolder.CAMERA_STATE.RESTRICTED ||
 						 cameraHolder.state == CameraHolder.CAMERA_STATE.FREE)
 					{
-						for (int i = 0; i < hits1.Length; i++)
+						for (int i = 0; i < clickHits.Length; i++)
 						{
-							RaycastHit rh = hits1[i];
+							RaycastHit rh = clickHits[i];
 							BuildSlot bs = null;
 							var click = rh.collider.gameObject.GetComponent<BuildSlotClickeable>();
 							if (!click)
@@ -1303,10 +1303,10 @@ namespace view.components.island
 							// pixels in total; past that it pans the camera.
 							if (input.totalDelta.magnitude < 25f)
 							{
-								RaycastHit[] hits2 = Physics.SphereCastAll(ray, 3);
-								for (int i = 0; i < hits2.Length; i++)
+								RaycastHit[] dragHits = Physics.SphereCastAll(ray, 3);
+								for (int i = 0; i < dragHits.Length; i++)
 								{
-									MicroBuildSlot slot = hits2[i].collider.gameObject.GetComponent<MicroBuildSlot>();
+									MicroBuildSlot slot = dragHits[i].collider.gameObject.GetComponent<MicroBuildSlot>();
 									if (slot != null && slot.moveable)
 									{
 										slot.StopJumpAnim();
@@ -1807,8 +1807,7 @@ namespace view.components.island
 
 		bool CheckIfMicrobuilfPositionIsUsable(Vector3 checkPos)
 		{
-			bool available = activityArea.IsPositionNoHit(checkPos, 2);
-			return available;
+			return activityArea.IsPositionNoHit(checkPos, 2);
 		}
 
 		public void ZoomToBuildslot(string slotId, LegoModelVO modelVO)

@@ -102,12 +102,12 @@ namespace view.components.island
             subRoutes.Add(HOME, roadNetwork.FindRoute(routeData.end, homeWayPoint.id, checkRoutesForPhysics).Select(w => w.transform.position).ToList());
             subRoutes[HOME].Add(ParentBuildSlot.transform.position);
 
-            CurrentSubRouteIndex = 0;
+            CurrentSubRouteIndex = START;
             CurrentTargetIndex = -1;
 
             // The total length includes the leg from the slot to the first point. Within each
             // subroute it sums consecutive segments; the jumps between subroutes are not counted.
-            CurrentRouteLength = Vector3.Distance(ParentBuildSlot.transform.position, subRoutes[0][0]);
+            CurrentRouteLength = Vector3.Distance(ParentBuildSlot.transform.position, subRoutes[START][0]);
             foreach (KeyValuePair<int, List<Vector3>> kvp in subRoutes)
             {
                 int routeCount = kvp.Value.Count();
@@ -199,19 +199,19 @@ namespace view.components.island
 
             if (CurrentTargetIndex >= 0)
             {
-                Vector3 newTarget = this.transform.position;
+                Vector3 newPosition = this.transform.position;
                 currentTarget = subRoutes[CurrentSubRouteIndex][CurrentTargetIndex];
                 int repeater = 0;
                 while (time > 0f && repeater < 100)
                 {
                     repeater++;
                     currentTarget = subRoutes[CurrentSubRouteIndex][CurrentTargetIndex];
-                    float distance = Vector3.Distance(newTarget, currentTarget);
+                    float distance = Vector3.Distance(newPosition, currentTarget);
                     float convertedTime = distance / this.NavMeshAgent.speed;
                     // This is the fraction of the current leg covered in the time left. When it
                     // reaches 1, the leg is finished and the index advances.
                     float normalizedTime = Math.Min(1f, time / convertedTime);
-                    newTarget = Vector3.Lerp(newTarget, currentTarget, normalizedTime);
+                    newPosition = Vector3.Lerp(newPosition, currentTarget, normalizedTime);
                     time -= convertedTime * normalizedTime;
                     if (normalizedTime >= 1f)
                     {
@@ -238,7 +238,7 @@ namespace view.components.island
                     // override the jump.
                     this.NavMeshAgent.enabled = false;
                 }
-                transform.position = newTarget;
+                transform.position = newPosition;
                 if (this.NavMeshAgent != null && isNavMeshAgentActive)
                 {
                     this.NavMeshAgent.enabled = true;
